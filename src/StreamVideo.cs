@@ -1,0 +1,43 @@
+using System.Collections;
+using UnityEngine.UI;
+using UnityEngine;
+using UnityEngine.Video;
+
+public class StreamVideo : MonoBehaviour
+{
+	public RawImage rawImage;
+	public VideoPlayer videoPlayer;
+	VideoClip vc;
+
+	public void PlayVid(VideoClip vid)
+	{
+		videoPlayer.clip = vid;
+		StartCoroutine(PlayVideo());
+	}
+
+	public void Play()
+	{
+		StartCoroutine(PlayVideo());
+	}
+
+	public void StopVid()
+	{
+		videoPlayer.Stop();
+	}
+
+	IEnumerator PlayVideo()
+	{
+		// The break ends the loop after one wait, so playback starts after at most one second.
+		videoPlayer.Prepare();
+
+		WaitForSeconds waitTime = new WaitForSeconds(1);
+		while (!videoPlayer.isPrepared)
+		{
+			yield return waitTime;
+			break;
+		}
+
+		rawImage.texture = videoPlayer.texture;
+		videoPlayer.Play();
+	}
+}
