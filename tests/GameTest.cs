@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts on a clean slate: a fresh persistentDataPath, an empty engine and the game's
+/// static state as at launch.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string DataPath;
+
+    protected GameTest()
+    {
+        DataPath = Path.Combine(Path.GetTempPath(), "stiltgame-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(DataPath);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
+        Environment.SetEnvironmentVariable("STEAM_USER_ID", "76561190000000001");
+        Host.Reset();
+        foreach (var type in typeof(SaveCode).Assembly.GetTypes())
+        {
+            foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            type.TypeInitializer?.Invoke(null, null);
+        }
+    }
+
+    public void Dispose()
+    {
+        Host.Reset();
+        Directory.Delete(DataPath, true);
+    }
+
+    protected static string SavePath => Path.Combine(Application.persistentDataPath, "76561190000000001", "playerInfo.dat");
+}
