@@ -162,6 +162,7 @@ public class MainMenuCode : MonoBehaviour
 		if (GameObject.Find("MusicPlayer(Clone)") == null)
 		{
 			MusicPlayer = Instantiate(Resources.Load("Audio/MusicPlayer", typeof(GameObject))) as GameObject;
+			DontDestroyOnLoad(MusicPlayer);
 			// Menu music comes from the first loaded level info, so Globals.LInfo must be filled
 			// before this, as the first session branch does.
 			MusicPlayer.GetComponent<AudioSource>().clip = Globals.LInfo[0].GetComponent<LevelInfo>().Music;

@@ -65,6 +65,7 @@ public class MenuInteract : MonoBehaviour
 		{
 			// A higher dead zone on the main menu keeps small stick drift from counting as an up
 			// press.
+			Globals.device = InControl.InputManager.ActiveDevice;
 			Globals.device.LeftStickUp.LowerDeadZone = 0.5F;
 		}
 	}

@@ -35,5 +35,29 @@ public abstract class GameTest : IDisposable
         Directory.Delete(DataPath, true);
     }
 
+    protected const float Dt = 0.02f;
+
+    /// <summary>Runs frames for a span of seconds, playing the animations' part.</summary>
+    protected static void Run(float seconds)
+    {
+        for (float t = 0; t < seconds - 1e-4f; t += Dt)
+        {
+            Host.Frame(Dt);
+            MenuScene.Animate(Dt);
+        }
+    }
+
+    /// <summary>Presses a key for one frame, then releases it for the next.</summary>
+    protected static void Tap(params KeyCode[] keys)
+    {
+        foreach (var key in keys)
+        {
+            Host.Press(key);
+            Run(Dt);
+            Host.Release(key);
+            Run(Dt);
+        }
+    }
+
     protected static string SavePath => Path.Combine(Application.persistentDataPath, "76561190000000001", "playerInfo.dat");
 }

@@ -10,6 +10,7 @@ namespace InControl
         public void Set(float v) => pending = v;
         float pending;
         internal void Update() { lastValue = value; value = pending; }
+        internal bool Changed => value != lastValue;
         public float Value => System.Math.Abs(value) > LowerDeadZone ? value : 0f;
         public bool IsPressed => Value != 0f;
         public bool WasPressed => IsPressed && System.Math.Abs(lastValue) <= LowerDeadZone;
@@ -40,8 +41,8 @@ namespace InControl
             DPadUp = new InputControl(), DPadDown = new InputControl(), DPadLeft = new InputControl(), DPadRight = new InputControl();
         public TwoAxisInputControl LeftStick => new TwoAxisInputControl(LeftStickX, LeftStickY);
         public TwoAxisInputControl RightStick => new TwoAxisInputControl(RightStickX, RightStickY);
-        /// <summary>True once any control has been used.</summary>
-        public bool IsActive;
+        /// <summary>True in a frame in which any control changed.</summary>
+        public bool IsActive { get; private set; }
         public bool CommandWasPressed => Command.WasPressed;
         public float LeftMotor, RightMotor;
         public void Vibrate(float left, float right) { LeftMotor = left; RightMotor = right; }
@@ -49,7 +50,11 @@ namespace InControl
         InputControl[] All => new[] { Action1, Action2, Action3, Action4, Command, LeftBumper, RightBumper, LeftTrigger,
             RightTrigger, LeftStickX, LeftStickY, RightStickX, RightStickY, LeftStickUp, LeftStickDown, RightStickLeft,
             RightStickRight, LeftStickButton, RightStickButton, DPadUp, DPadDown, DPadLeft, DPadRight };
-        internal void Update() { foreach (var c in All) { c.Update(); if (c.IsPressed) IsActive = true; } }
+        internal void Update()
+        {
+            IsActive = false;
+            foreach (var c in All) { c.Update(); IsActive |= c.Changed; }
+        }
     }
 
     public static class InputManager

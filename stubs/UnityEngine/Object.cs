@@ -57,9 +57,6 @@ namespace UnityEngine
             ((clone as GameObject)?.transform ?? (clone as Component)?.transform)?.SetParent(parent, true);
             return clone;
         }
-
-        public static T FindObjectOfType<T>() where T : Object =>
-            Host.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
     }
 
     public class GameObject : Object
