@@ -32,7 +32,12 @@ public class MenuScene
         while (scenes.Count < 42) scenes.Add($"Assets/Scenes/{scenes.Count:00} - Extra{scenes.Count}.unity");
         scenes.Add("Assets/Scenes/42 - Results.unity");
         Host.SetScenes(scenes.ToArray());
-        for (int i = 0; i < scenes.Count; i++)
+        Host.Prefab(() => Assets(scenes.Count));
+    }
+
+    static bool Assets(int sceneCount)
+    {
+        for (int i = 0; i < sceneCount; i++)
         {
             var info = new GameObject(i.ToString()).AddComponent<LevelInfo>();
             info.NameENG = "Level " + i;
@@ -46,6 +51,7 @@ public class MenuScene
         fade.AddComponent<Animator>();
         fade.AddComponent<ScreenFader>().mixerMaster = Mixer;
         Host.Asset("FadeToBlack", fade);
+        return true;
     }
 
     static GameObject Obj(string name, Transform parent = null, bool active = true, params Type[] types)
@@ -58,9 +64,8 @@ public class MenuScene
 
     static LvlSetInfo LevelSet(int from, int count)
     {
-        var set = new GameObject("Set" + from).AddComponent<LvlSetInfo>();
+        var set = Host.Prefab(() => new GameObject("Set" + from).AddComponent<LvlSetInfo>());
         set.Levels = Enumerable.Range(from, count).Select(i => Globals_LInfo(i)).ToArray();
-        Host.Prefab(set.gameObject);
         return set;
     }
 
@@ -73,11 +78,6 @@ public class MenuScene
         go.tag = "Button";
         var hover = go.AddComponent<HoverCode>();
         hover.MI = mi;
-        hover.UE_Hover = new UnityEngine.Events.UnityEvent();
-        hover.UE_Click = new UnityEngine.Events.UnityEvent();
-        hover.UE_Less = new UnityEngine.Events.UnityEvent();
-        hover.UE_More = new UnityEngine.Events.UnityEvent();
-        hover.UE_HoverExit = new UnityEngine.Events.UnityEvent();
         if (click != null) hover.UE_Click.AddListener(() => click());
         if (less != null) hover.UE_Less.AddListener(() => less());
         if (more != null) hover.UE_More.AddListener(() => more());
@@ -127,15 +127,12 @@ public class MenuScene
         s.PermanentElements = Obj("PermanentElements", null, false);
         s.Menu = Obj("Menu", s.PermanentElements.transform);
         s.MenuInteract = s.Menu.AddComponent<MenuInteract>();
-        s.MenuInteract.UE_Back = new UnityEngine.Events.UnityEvent();
         var buttons = Obj("Buttons", s.Menu.transform).transform;
         s.PressStart = Obj("PressStart", s.PermanentElements.transform, false);
         s.BtnBG = Obj("btnBG", s.PermanentElements.transform);
         s.BtnBG.AddComponent<RectTransform>();
         s.BtnBG.AddComponent<Animation>();
         var things = s.BtnBG.AddComponent<SetThingsUp>();
-        things.UE1 = new UnityEngine.Events.UnityEvent();
-        things.UE2 = new UnityEngine.Events.UnityEvent();
         things.UE1.AddListener(() => s.Menu.SetActive(true));
         s.Logo = Obj("Logo", s.PermanentElements.transform, true, typeof(Image), typeof(Animation), typeof(AudioSource));
         s.BtnSwitchMode = Obj("btnSwitchMode", s.PermanentElements.transform, false);
@@ -147,11 +144,13 @@ public class MenuScene
         mmc.btnSwitchMode = s.BtnSwitchMode; mmc.ppp = Profile; mmc.mixerMaster = Mixer; mmc.GameVer = 20261213;
         mmc.LogoImg = Enumerable.Range(0, 4).Select(i => new Sprite { name = "logo" + i }).ToArray();
         mmc.LogoAnim2 = new AnimationClip { name = "logo2" };
-        mmc.DefaultItems = new[] { 1, 2, 3 }.Select(i => { var c = new GameObject("item" + i).AddComponent<ClothingInfo>(); c.ItemNum = i; Host.Prefab(c.gameObject); return c; }).ToArray();
-        mmc.LSI_SP = LevelSet(1, MainLevels);
-        mmc.LSI_Extra = LevelSet(MainLevels, ExtraLevels + 1);
-        mmc.LSI_SR = LevelSet(1, MainLevels);
-        mmc.LSI_IF = LevelSet(2, MainLevels - 1);
+        mmc.DefaultItems = new[] { 1, 2, 3 }.Select(i => { var c = Host.Prefab(() => new GameObject("item" + i).AddComponent<ClothingInfo>()); c.ItemNum = i; return c; }).ToArray();
+        // The campaign's set maps its index to the build index (0 to 11, 11 the ending); the extra
+        // set's first entry is the campaign's last. The runs' sets are read from their index 1.
+        mmc.LSI_SP = LevelSet(0, MainLevels);
+        mmc.LSI_Extra = LevelSet(MainLevels - 1, ExtraLevels + 1);
+        mmc.LSI_SR = LevelSet(1, 5);
+        mmc.LSI_IF = LevelSet(1, 5);
 
         // Each intro step is a one-button menu whose button goes on to the next step.
         foreach (var step in s.Intro)

@@ -23,7 +23,7 @@ public static class Program
             Console.WriteLine($"[host] scene {index} loaded: {UnityEngine.SceneManagement.SceneManager.GetActiveScene().name}");
             if (index == 0) MenuScene.Build();
         };
-        Host.SceneBuilder(0);
+        Host.Load(0);
         Run(1f);
         foreach (var key in args)
         {

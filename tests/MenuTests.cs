@@ -9,8 +9,9 @@ public class MenuTests : GameTest
     static MenuScene Menu()
     {
         MenuScene.Install();
-        Host.SceneBuilder = i => { if (i == 0) MenuScene.Build(); };
-        var menu = MenuScene.Build();
+        MenuScene menu = null;
+        Host.SceneBuilder = i => { if (i == 0) menu = MenuScene.Build(); };
+        Host.Load(0);
         Run(1.5f);
         return menu;
     }
@@ -29,7 +30,7 @@ public class MenuTests : GameTest
         var m = Menu();
         var save = m.Code.GetComponent<SaveCode>();
         Assert.Equal(16, Globals.SPlvls.Length);
-        Assert.Equal(Enumerable.Range(1, 15).Append(0), Globals.SPlvls);
+        Assert.Equal(Enumerable.Range(0, 15).Append(0), Globals.SPlvls);
         Assert.Equal(10, Globals.MaxLevel);
         Assert.Equal(new[] { 1, 1, 1 }, new[] { save.clothes[1], save.clothes[2], save.clothes[3] });
         Assert.Equal(3, PlayerPrefs.GetInt("DefaultItems"));

@@ -100,7 +100,8 @@ namespace UnityEngine
         public Material sharedMaterial;
         public Material[] sharedMaterials = new Material[0];
         public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
-        public Material material { get => sharedMaterial; set => sharedMaterial = value; }
+        /// <summary>As in Unity, a renderer always has a material to hand back.</summary>
+        public Material material { get => sharedMaterial ?? (sharedMaterial = new Material()); set => sharedMaterial = value; }
         public Material[] materials { get => sharedMaterials; set => sharedMaterials = value; }
     }
     public class MeshRenderer : Renderer { }

@@ -93,6 +93,7 @@ namespace UnityEngine.Video
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
+    [Serializable]
     public class UnityEvent
     {
         readonly List<UnityAction> calls = new List<UnityAction>();

@@ -73,7 +73,9 @@ namespace UnityEngine
             this.name = name;
             tf = new Transform();
             Attach(tf);
-            Host.all.Add(this);
+            isAsset = Host.prefabMode;
+            if (!isAsset) Host.all.Add(this);
+            if (!isAsset) Host.loading?.Add(this);
             foreach (var t in types) AddComponent(t);
         }
 
@@ -104,6 +106,7 @@ namespace UnityEngine
                 tf = t;
             }
             Attach(c);
+            if (c is MonoBehaviour script) Host.Deserialize(script);
             if (c is MonoBehaviour mb && activeInHierarchy && !isAsset) Host.Awaken(mb);
             return c;
         }
