@@ -36,7 +36,7 @@ public static class Program
                 Host.Release(code);
             }
             else if (key != "wait") Console.WriteLine($"[host] unknown key {key}");
-            Run(1f);
+            Run(1.5f);
         }
         Console.WriteLine("[host] shown:");
         foreach (var go in Host.All<Transform>().Select(t => t.gameObject)

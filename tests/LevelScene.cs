@@ -16,6 +16,7 @@ public class LevelScene
     public GameUI UI;
     public SaveCode Save;
     public Text[] Txts;
+    public LapinerTools.Steam.UI.SteamLeaderboardsUI Leaderboard;
 
     /// <summary>The scene list, menu assets, and the assets a level loads.</summary>
     public static void Install()
@@ -95,7 +96,7 @@ public class LevelScene
         var start = Obj("StartPos");
         start.transform.position = new Vector3(0, 2, 0);
         for (int i = 0; i < 5; i++) Obj("Start" + i, start.transform).SetActive(i < 3);
-        Obj("SteamLeaderboard", null, typeof(LapinerTools.Steam.UI.SteamLeaderboardsUI));
+        s.Leaderboard = Obj("SteamLeaderboard", null, typeof(LapinerTools.Steam.UI.SteamLeaderboardsUI)).GetComponent<LapinerTools.Steam.UI.SteamLeaderboardsUI>();
 
         s.Finish = Obj("FinishLine", null, typeof(AudioSource), typeof(BoxCollider));
         s.Finish.transform.position = new Vector3(0, 0, -50);
