@@ -41,6 +41,7 @@ public class MenuScene
         {
             var info = new GameObject(i.ToString()).AddComponent<LevelInfo>();
             info.NameENG = "Level " + i;
+            info.Vid = new UnityEngine.Video.VideoClip { name = "preview" + i };
             info.Music = i == 0 || i > 5 ? MenuMusic : new AudioClip { name = "music" + i };
             Host.Asset($"Levels/{i:00}", info.gameObject);
         }

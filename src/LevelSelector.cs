@@ -92,7 +92,7 @@ public class LevelSelector : MonoBehaviour
             print("some issue with videoplayback, lvl: "+lvl+" | scnint: "+ScnInt);
         }
         // Ctrl+Shift+X writes 999 as the time of the shown level, except for a skipped level.
-        if (Input.GetKey(KeyCode.LeftControl) && Input.GetKey(KeyCode.LeftShift) && Input.GetKeyDown(KeyCode.X) && SC.levelskip[lvl]!=1)
+        if (Input.GetKey(KeyCode.LeftControl) && Input.GetKey(KeyCode.LeftShift) && Input.GetKeyDown(KeyCode.X) && SC.levelskip[ScnInt]!=1)
         {
             print("Reset time for level "+ScnInt);
             SC.SaveLevelTime(ScnInt, 999);
@@ -185,7 +185,7 @@ public class LevelSelector : MonoBehaviour
             // 1000 marks a level with no finished time; it then shows the skip notice or a dash.
             if (SC.bestfinaltimeRockets == 1000)
             {
-                if (SC.levelskip[i] == 1)
+                if (SC.levelskip[ScnInt] == 1)
                 {
                     // "$" stands for a line break until the Replace below; e.g. entry 3 of 7 with
                     // 12.5 becomes "3/7", a new line, "12.50" and the seconds label.
@@ -205,7 +205,7 @@ public class LevelSelector : MonoBehaviour
         {
             if (SC.bestfinaltimeFP == 1000)
             {
-                if (SC.levelskip[i] == 1)
+                if (SC.levelskip[ScnInt] == 1)
                 {
                     TxtLvlInfo.text = i + "/" + SCbestlevel + "$" + LevelSkipTxt;
                 }
@@ -223,7 +223,7 @@ public class LevelSelector : MonoBehaviour
         {
             if (SC.bestfinaltimeNoStilts == 1000)
             {
-                if (SC.levelskip[i] == 1)
+                if (SC.levelskip[ScnInt] == 1)
                 {
                     TxtLvlInfo.text = i + "/" + SCbestlevel + "$" + LevelSkipTxt;
                 }
@@ -241,7 +241,7 @@ public class LevelSelector : MonoBehaviour
         {
             if (SC.bestfinaltime == 1000)
             {
-                if (SC.levelskip[i] == 1)
+                if (SC.levelskip[ScnInt] == 1)
                 {
                     TxtLvlInfo.text = i + "/" + SCbestlevel + "$" + LevelSkipTxt;
                 }

@@ -6,7 +6,7 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
-    static MenuScene Menu()
+    internal static MenuScene Menu()
     {
         MenuScene.Install();
         MenuScene menu = null;
@@ -18,7 +18,7 @@ public class MenuTests : GameTest
 
     static string ShownIntro(MenuScene m) => m.Intro.FirstOrDefault(i => i.activeSelf)?.name;
 
-    static void EndIntro(MenuScene m)
+    internal static void EndIntro(MenuScene m)
     {
         for (int i = 0; i < 12 && !m.PermanentElements.activeSelf; i++) m.MainMenu.NextIntro();
         Run(1f);
