@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -21,13 +24,15 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
         Environment.SetEnvironmentVariable("STEAM_USER_ID", "76561190000000001");
         Host.Reset();
-        foreach (var type in typeof(SaveCode).Assembly.GetTypes())
-        {
-            foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-            type.TypeInitializer?.Invoke(null, null);
-        }
+        foreach (var (field, value) in launch)
+            field.SetValue(null, value is Array a ? a.Clone() : value is IList list ? Activator.CreateInstance(value.GetType(), list) : value);
     }
+
+    /// <summary>The game's static fields as they stand at launch.</summary>
+    static readonly List<(FieldInfo, object)> launch = typeof(SaveCode).Assembly.GetTypes()
+        .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+        .Where(f => !f.IsLiteral && !f.IsInitOnly && !f.DeclaringType.IsGenericTypeDefinition)
+        .Select(f => (f, f.GetValue(null) is Array a ? a.Clone() : f.GetValue(null))).ToList();
 
     public void Dispose()
     {

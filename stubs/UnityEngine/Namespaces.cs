@@ -16,12 +16,20 @@ namespace UnityEngine.UI
         public Material material = new Material();
         public RectTransform rectTransform => transform as RectTransform;
     }
-    public class Text : Graphic { public string text = ""; public int fontSize = 14; }
+    public class Text : Graphic
+    {
+        string value = "";
+        /// <summary>As in Unity, null is kept as an empty text.</summary>
+        public string text { get => value; set => this.value = value ?? ""; }
+        public int fontSize = 14;
+    }
     public class Image : Graphic { public Sprite sprite; public float fillAmount = 1f; }
     public class RawImage : Graphic { public Texture texture; }
     public class InputField : Behaviour
     {
-        public string text = "";
+        string value = "";
+        /// <summary>As in Unity, null is kept as an empty text.</summary>
+        public string text { get => value; set => this.value = value ?? ""; }
         public bool isFocused;
         public void ActivateInputField() => isFocused = true;
         public void DeactivateInputField() => isFocused = false;
