@@ -78,8 +78,11 @@ public class MenuInteract : MonoBehaviour
 	void Update()
 	{
 		// The active device is refreshed each frame so other scripts reading Globals.device follow
-		// the last used pad.
+		// the last used pad, and IsGamepad follows whether the pad or the keyboard and mouse was
+		// used last.
 		Globals.device = InControl.InputManager.ActiveDevice;
+		if (Globals.device.IsActive) Globals.IsGamepad = true;
+		else if (Input.anyKeyDown) Globals.IsGamepad = false;
 
 		if (Input.GetKeyDown(KeyCode.Escape) || Globals.device.Action2.WasPressed)
 		{

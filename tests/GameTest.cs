@@ -24,6 +24,7 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
         Environment.SetEnvironmentVariable("STEAM_USER_ID", "76561190000000001");
         Host.Reset();
+        LevelScene.Extra = null;
         foreach (var (field, value) in launch)
             field.SetValue(null, value is Array a ? a.Clone() : value is IList list ? Activator.CreateInstance(value.GetType(), list) : value);
     }

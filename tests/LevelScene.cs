@@ -71,11 +71,14 @@ public class LevelScene
         }
         Obj("LookAt", fella.transform).tag = "LookAt";
         var audio = Obj("Audio", fella.transform);
-        foreach (var n in new[] { "Wind", "Oww", "Aaaaa", "Strain" }) Obj(n, audio.transform, typeof(AudioSource));
+        foreach (var n in new[] { "Wind", "Oww", "Aaaaa", "Audio_strain" }) Obj(n, audio.transform, typeof(AudioSource));
         var stiltCode = fella.AddComponent<StiltCode>();
         stiltCode.Audio_Oww = new[] { audio.transform.GetChild(1).GetComponent<AudioSource>() };
         return fella;
     }
+
+    /// <summary>Builds what a test's level holds beyond the common objects, given the build index.</summary>
+    public static Action<int> Extra;
 
     /// <summary>The level scene built last.</summary>
     public static LevelScene Current;
@@ -163,6 +166,7 @@ public class LevelScene
         Obj("DistTagName", s.UI.MPDistTag.transform.GetChild(0), typeof(Text));
         Obj("DistTagName2", s.UI.MPDistTag.transform.GetChild(0), typeof(Text));
         Obj("DistTagName3", s.UI.MPDistTag.transform.GetChild(0), typeof(Text));
+        Extra?.Invoke(UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
         return s;
     }
 }
