@@ -31,6 +31,7 @@ public class MenuScene
             .ToList();
         while (scenes.Count < 42) scenes.Add($"Assets/Scenes/{scenes.Count:00} - Extra{scenes.Count}.unity");
         scenes.Add("Assets/Scenes/42 - Results.unity");
+        scenes.Add("Assets/Scenes/99 - Level Editor.unity");
         Host.SetScenes(scenes.ToArray());
         Host.Prefab(() => Assets(scenes.Count));
     }
