@@ -23,7 +23,8 @@ public class LevelScene
     {
         MenuScene.Install();
         Host.Asset("Fella", Host.Prefab(Fella));
-        var hat = Host.Prefab(() => Obj("Tophat", null, typeof(ClothingInfo), typeof(MeshRenderer), typeof(Rigidbody), typeof(HatCode)));
+        var hat = Host.Prefab(() => Obj("Tophat", null, typeof(ClothingInfo), typeof(MeshRenderer), typeof(Rigidbody), typeof(BoxCollider), typeof(HatCode)));
+        hat.GetComponent<HatCode>().ThisColl = hat.GetComponent<BoxCollider>();
         var info = hat.GetComponent<ClothingInfo>();
         info.ItemNum = 112; info.Cat = "Hat"; info.NameENG = "Top hat"; info.InfoENG = "Very tall";
         Host.Asset("Clothes/Hats/Tophat", hat);
@@ -50,11 +51,11 @@ public class LevelScene
     {
         var fella = Obj("Fella", null, typeof(Rigidbody), typeof(HingeJoint), typeof(HingeJoint));
         fella.tag = "Player";
-        var torso = Obj("Torso", fella.transform, typeof(CapsuleCollider));
+        var torso = Obj("Guy-Torso", fella.transform, typeof(CapsuleCollider));
         torso.tag = "PlayerPart";
-        Obj("Guy-Head", torso.transform);
+        Obj("Guy-Head", torso.transform, typeof(SphereCollider));
         var feet = Obj("TorsoFeet", torso.transform, typeof(MeshRenderer));
-        Obj("x", feet.transform);
+        Obj("Shin", Obj("x", feet.transform).transform);
         Obj("Armband", feet.transform, typeof(MeshRenderer));
         foreach (var side in new[] { "L", "R" })
         {
@@ -64,7 +65,7 @@ public class LevelScene
             sound.RB = foot.GetComponent<Rigidbody>();
             sound.Audios = Enumerable.Range(0, 5).Select(i => Obj("Step" + i, foot.transform, typeof(AudioSource)).GetComponent<AudioSource>()).ToArray();
             Obj("Stilt-" + side + "-gfx", stilt.transform, typeof(MeshRenderer));
-            var shoe = Obj("Shoe-" + side, stilt.transform);
+            var shoe = Obj("Shoe-" + side, stilt.transform, typeof(MeshRenderer));
             Obj("ShoeMount", shoe.transform);
             Obj("StiltFeet", shoe.transform, typeof(MeshRenderer));
             Obj("StiltColl-" + side, stilt.transform, typeof(CapsuleCollider));

@@ -88,7 +88,7 @@ namespace UnityEngine
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
         public void SetFloat(string property, float value) => floats[property] = value;
-        public void SetFloat(int property, float value) => floats[property.ToString()] = value;
+        public void SetFloat(int property, float value) => floats[Shader.properties[property]] = value;
         public float GetFloat(string property) => floats.TryGetValue(property, out var v) ? v : 0f;
         public void SetTextureOffset(string property, Vector2 offset) => offsets[property] = offset;
         public Vector2 GetTextureOffset(string property) => offsets.TryGetValue(property, out var v) ? v : Vector2.zero;
@@ -97,12 +97,27 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
-        public Material sharedMaterial;
-        public Material[] sharedMaterials = new Material[0];
+        Material[] mats = new Material[1];
+        bool instanced;
         public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
-        /// <summary>As in Unity, a renderer always has a material to hand back.</summary>
-        public Material material { get => sharedMaterial ?? (sharedMaterial = new Material()); set => sharedMaterial = value; }
-        public Material[] materials { get => sharedMaterials; set => sharedMaterials = value; }
+        public Material sharedMaterial { get => mats[0]; set { mats[0] = value; instanced = false; } }
+        public Material[] sharedMaterials { get => mats; set => mats = value; }
+        /// <summary>As in Unity: the renderer's own copy of its material, made on first use and named "(Instance)".</summary>
+        public Material material
+        {
+            get
+            {
+                if (!instanced) mats[0] = mats[0] == null ? new Material() : new Material(mats[0]) { name = mats[0].name + " (Instance)" };
+                instanced = true;
+                return mats[0];
+            }
+            set { mats[0] = value; instanced = true; }
+        }
+        public Material[] materials
+        {
+            get { for (int i = 0; i < mats.Length; i++) if (mats[i] == null) mats[i] = new Material(); return mats; }
+            set => mats = value;
+        }
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
@@ -139,7 +154,12 @@ namespace UnityEngine
 
     public static class Shader
     {
-        public static int PropertyToID(string name) => name.GetHashCode();
+        internal static readonly List<string> properties = new List<string>();
+        public static int PropertyToID(string name)
+        {
+            if (!properties.Contains(name)) properties.Add(name);
+            return properties.IndexOf(name);
+        }
     }
 
     public struct AnimatorStateInfo { public float normalizedTime; public bool IsName(string name) => false; }
