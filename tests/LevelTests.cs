@@ -7,11 +7,12 @@ using Xunit;
 public class LevelTests : GameTest
 {
     /// <summary>Starts the game in the menu, then goes to a level through the fader, as a level button does.</summary>
-    internal static LevelScene Level(int index)
+    internal static LevelScene Level(int index, System.Action fromMenu = null)
     {
         LevelScene.Install();
         Host.Load(0);
         Run(1.5f);
+        fromMenu?.Invoke();
         Host.All<MenuInteract>().First().ChangeScene(index);
         Run(1.2f);
         Assert.Equal(index, SceneManager.GetActiveScene().buildIndex);
