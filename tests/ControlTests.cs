@@ -6,6 +6,8 @@ using Xunit;
 
 public class ControlTests : GameTest
 {
+    static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
+
     static StiltCode Stilts(LevelScene s) => s.CL.Fella.GetComponent<StiltCode>();
 
     static void Ground(StiltCode sc)
@@ -178,7 +180,7 @@ public class ControlTests : GameTest
         Run(5f);
         Assert.True(Vector3.Distance(cam.localPosition, follow.CamPosDefault) < 0.01f);
         var toLook = s.CL.Fella.transform.GetChild(3).position - cam.position;
-        Assert.True(Vector3.Dot(cam.forward, toLook.normalized) > 0.99f);
+        Assert.True(Dot(cam.forward, toLook.normalized) > 0.99f);
 
         var look = new GameObject("Look").AddComponent<MouseLook>();
         Host.SetAxis("Mouse X", 0.5f);
@@ -196,7 +198,7 @@ public class ControlTests : GameTest
         Run(4f);
         Assert.Equal(new Vector3(7, 0, 0), axis.transform.position);
         Assert.True(Vector3.Distance(edCam.transform.position, new Vector3(0, 8, 0)) < 0.01f);
-        Assert.True(Vector3.Dot(edCam.transform.forward, (target.position - edCam.transform.position).normalized) > 0.99f);
+        Assert.True(Dot(edCam.transform.forward, (target.position - edCam.transform.position).normalized) > 0.99f);
     }
 
     [Fact]

@@ -67,3 +67,13 @@ public abstract class GameTest : IDisposable
 
     protected static string SavePath => Path.Combine(Application.persistentDataPath, "76561190000000001", "playerInfo.dat");
 }
+
+static class TestExtensions
+{
+    /// <summary>The child of that name, or null.</summary>
+    public static Transform Find(this Transform t, string name)
+    {
+        foreach (Transform child in t) if (child.name == name) return child;
+        return null;
+    }
+}

@@ -53,7 +53,7 @@ public class LevelScene
         fella.tag = "Player";
         var torso = Obj("Guy-Torso", fella.transform, typeof(CapsuleCollider));
         torso.tag = "PlayerPart";
-        Obj("Guy-Head", torso.transform, typeof(SphereCollider));
+        Obj("Guy-Head", torso.transform, typeof(CapsuleCollider));
         var feet = Obj("TorsoFeet", torso.transform, typeof(MeshRenderer));
         Obj("Shin", Obj("x", feet.transform).transform);
         Obj("Armband", feet.transform, typeof(MeshRenderer));

@@ -385,11 +385,11 @@ public class PropTests : GameTest
         Assert.Equal(1, splash.GetComponent<SplashCode>().SplashMain.GetComponent<AudioSource>().plays);
         var foot = fella.GetComponent<StiltCode>().Stilt_L_Foot;
         foot.velocity = new Vector3(0, -10, 0);
-        var sphere = Obj("StiltCollSphere-L", null, typeof(SphereCollider));
-        stiltSplash.SendMessage("OnTriggerStay", sphere.GetComponent<SphereCollider>());
+        var sphere = Obj("StiltCollSphere-L", null, typeof(CapsuleCollider));
+        stiltSplash.SendMessage("OnTriggerStay", sphere.GetComponent<CapsuleCollider>());
         Assert.Equal(300f, stiltSplash.transform.GetChild(0).GetComponent<ParticleSystem>().emission.rateOverTime.constant);
         Assert.Equal(1, stiltSplash.transform.GetChild(0).GetComponent<AudioSource>().plays);
-        stiltSplash.SendMessage("OnTriggerExit", sphere.GetComponent<SphereCollider>());
+        stiltSplash.SendMessage("OnTriggerExit", sphere.GetComponent<CapsuleCollider>());
         Assert.Equal(0f, stiltSplash.transform.GetChild(0).GetComponent<ParticleSystem>().emission.rateOverTime.constant);
         Assert.NotEqual(1f, lamp.GetComponent<Light>().intensity);
         Assert.InRange(lamp.GetComponent<Light>().intensity, 0.5f, 1.5f);

@@ -19,7 +19,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public float mass = 1f, drag, angularDrag = 0.05f;
-        public bool isKinematic, useGravity = true;
+        public bool isKinematic;
         public Vector3 velocity, angularVelocity;
         public RigidbodyConstraints constraints;
         /// <summary>Forces and torques applied since the host last cleared them.</summary>
@@ -40,32 +40,26 @@ namespace UnityEngine
     {
         public bool enabled = true, isTrigger;
         public Vector3 ClosestPointOnBounds(Vector3 p) => transform.position;
-        public Rigidbody attachedRigidbody => GetComponent<Rigidbody>();
     }
     public class BoxCollider : Collider { public Vector3 center, size = Vector3.one; }
-    public class CapsuleCollider : Collider { public Vector3 center; public float height = 2f, radius = 0.5f; }
-    public class SphereCollider : Collider { public float radius = 0.5f; }
-    public class MeshCollider : Collider { }
+    public class CapsuleCollider : Collider { public Vector3 center; public float height = 2f; }
 
-    public struct ContactPoint { public Vector3 point; public Collider thisCollider, otherCollider; }
+    public struct ContactPoint { public Vector3 point; }
 
     /// <summary>What the physics engine hands to OnCollisionEnter; the host fills it in.</summary>
     public class Collision
     {
         public Collider collider;
         public ContactPoint[] contacts = new ContactPoint[0];
-        public Vector3 relativeVelocity;
         public GameObject gameObject => collider?.gameObject;
         public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
         public ContactPoint GetContact(int index) => contacts[index];
     }
 
-    public struct JointMotor { public float targetVelocity, force; public bool freeSpin; }
-    public struct JointSpring { public float spring, damper, targetPosition; }
+    public struct JointMotor { public float targetVelocity, force; }
 
-    public class Joint : Component { public Vector3 anchor, connectedAnchor; public Rigidbody connectedBody; }
-    public class HingeJoint : Joint { public JointMotor motor; public bool useMotor, useSpring; public JointSpring spring; }
+    public class Joint : Component { public Vector3 anchor; }
+    public class HingeJoint : Joint { public JointMotor motor; public bool useSpring; }
     public class ConfigurableJoint : Joint { }
 
     public class Cloth : Component
@@ -75,7 +69,6 @@ namespace UnityEngine
     }
 
     public class Texture : Object { }
-    public class Texture2D : Texture { }
     public class Sprite : Object { }
 
     public class Material : Object
@@ -84,14 +77,14 @@ namespace UnityEngine
         public Texture mainTexture;
         public Vector2 mainTextureOffset;
         public Material() { }
-        public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; }
+        internal Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; }
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
         public void SetFloat(string property, float value) => floats[property] = value;
         public void SetFloat(int property, float value) => floats[Shader.properties[property]] = value;
         public float GetFloat(string property) => floats.TryGetValue(property, out var v) ? v : 0f;
         public void SetTextureOffset(string property, Vector2 offset) => offsets[property] = offset;
-        public Vector2 GetTextureOffset(string property) => offsets.TryGetValue(property, out var v) ? v : Vector2.zero;
+        public Vector2 GetTextureOffset(string property) => offsets.TryGetValue(property, out var v) ? v : new Vector2(0, 0);
     }
 
     public class Renderer : Component
@@ -129,8 +122,7 @@ namespace UnityEngine
         public void SetPosition(int index, Vector3 p) => positions[index] = p;
     }
 
-    public enum LightType { Spot, Directional, Point }
-    public class Light : Behaviour { public float intensity = 1f; public Color color = Color.white; }
+    public class Light : Behaviour { public float intensity = 1f; }
 
     public class Camera : Behaviour { public float fieldOfView = 60f; }
     public class AudioListener : Behaviour { }
@@ -162,7 +154,7 @@ namespace UnityEngine
         }
     }
 
-    public struct AnimatorStateInfo { public float normalizedTime; public bool IsName(string name) => false; }
+    public struct AnimatorStateInfo { public float normalizedTime; }
     public class Animator : Behaviour
     {
         public readonly Dictionary<string, int> ints = new Dictionary<string, int>();
@@ -170,21 +162,16 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo();
     }
 
-    public class AudioClip : Object { public float length = 1f; }
+    public class AudioClip : Object { }
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f, minDistance = 1f, time;
-        public bool loop, mute, playOnAwake = true;
-        public Audio.AudioMixerGroup outputAudioMixerGroup;
+        public float volume = 1f, pitch = 1f, minDistance = 1f;
         public bool isPlaying { get; private set; }
-        /// <summary>How many times Play or PlayOneShot was called: the host reads it as the sound heard.</summary>
+        /// <summary>How many times Play was called: the host reads it as the sound heard.</summary>
         public int plays;
         public void Play() { isPlaying = true; plays++; }
-        public void PlayOneShot(AudioClip c) { plays++; }
-        public void PlayOneShot(AudioClip c, float volumeScale) { plays++; }
         public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
     }
 
     public class ParticleSystem : Component
@@ -196,13 +183,13 @@ namespace UnityEngine
             public static implicit operator MinMaxCurve(float c) => new MinMaxCurve(c);
         }
         public class EmissionModule { public bool enabled = true; public MinMaxCurve rateOverTime; }
-        public class ShapeModule { public float angle, radius, length; public Vector3 scale = Vector3.one; }
+        public class ShapeModule { public Vector3 scale = Vector3.one; }
         public class TriggerModule
         {
             public readonly Dictionary<int, Component> colliders = new Dictionary<int, Component>();
             public void SetCollider(int index, Component collider) => colliders[index] = collider;
         }
-        public class MainModule { public MinMaxCurve startSize, startSpeed, startLifetime; public Color startColor; public bool loop; }
+        public class MainModule { public MinMaxCurve startSize, startSpeed, startLifetime; public Color startColor; }
         readonly EmissionModule emissionModule = new EmissionModule();
         readonly MainModule mainModule = new MainModule();
         readonly ShapeModule shapeModule = new ShapeModule();
@@ -211,10 +198,5 @@ namespace UnityEngine
         public TriggerModule trigger => triggerModule;
         public EmissionModule emission => emissionModule;
         public MainModule main => mainModule;
-        public bool isPlaying { get; private set; }
-        public int emitted;
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Emit(int count) => emitted += count;
     }
 }

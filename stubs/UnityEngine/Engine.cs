@@ -13,20 +13,15 @@ namespace UnityEngine
     {
         public static float timeScale = 1f;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static float time { get; private set; }
-        public static float fixedDeltaTime = 0.02f;
-        internal static void Advance(float dt) { unscaledDeltaTime = dt; deltaTime = dt * timeScale; time += deltaTime; }
-        internal static void Reset() { timeScale = 1f; deltaTime = unscaledDeltaTime = time = 0f; }
+        internal static void Advance(float dt) { deltaTime = dt * timeScale; }
+        internal static void Reset() { timeScale = 1f; deltaTime = 0f; }
     }
 
     public enum KeyCode
     {
-        None, Backspace, Tab, Return, Escape, Space, Delete, Comma, Minus, Period,
+        None, Tab, Return, Escape, Space, Delete, Comma, Minus, Period,
         A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        UpArrow, DownArrow, RightArrow, LeftArrow,
-        RightShift, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+        UpArrow, DownArrow, RightArrow, LeftArrow, LeftShift, LeftControl,
         Mouse0, Mouse1, Mouse2
     }
 
@@ -44,19 +39,7 @@ namespace UnityEngine
             switch (name)
             {
                 case "left ctrl": return KeyCode.LeftControl;
-                case "right ctrl": return KeyCode.RightControl;
-                case "left shift": return KeyCode.LeftShift;
-                case "right shift": return KeyCode.RightShift;
-                case "return": return KeyCode.Return;
-                case "space": return KeyCode.Space;
-                case "escape": return KeyCode.Escape;
-                case "up": return KeyCode.UpArrow;
-                case "down": return KeyCode.DownArrow;
-                case "left": return KeyCode.LeftArrow;
-                case "right": return KeyCode.RightArrow;
-                default:
-                    if (name.Length == 1 && char.IsDigit(name[0])) return KeyCode.Alpha0 + (name[0] - '0');
-                    return Enum.TryParse(name, true, out KeyCode k) ? k : KeyCode.None;
+                default: return Enum.TryParse(name, true, out KeyCode k) ? k : KeyCode.None;
             }
         }
 
@@ -65,7 +48,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode k) => !now.Contains(k) && before.Contains(k);
         public static bool GetKey(string name) => GetKey(Named(name));
         public static bool GetKeyDown(string name) => GetKeyDown(Named(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(Named(name));
         public static bool GetMouseButton(int b) => GetKey(KeyCode.Mouse0 + b);
         public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
         public static bool GetMouseButtonUp(int b) => GetKeyUp(KeyCode.Mouse0 + b);
@@ -120,17 +102,11 @@ namespace UnityEngine
         internal static void Unload() { prefs = null; }
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
         public static void SetInt(string key, int value) => Set(key, "i" + value);
-        public static void SetFloat(string key, float value) => Set(key, "f" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, "s" + value);
         public static int GetInt(string key, int defaultValue = 0) =>
             Prefs.TryGetValue(key, out var v) && v[0] == 'i' ? int.Parse(v.Substring(1)) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            Prefs.TryGetValue(key, out var v) && v[0] == 'f' ? float.Parse(v.Substring(1), System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key, string defaultValue = "") =>
             Prefs.TryGetValue(key, out var v) && v[0] == 's' ? v.Substring(1) : defaultValue;
-        public static void DeleteKey(string key) { if (Prefs.Remove(key)) Set("", "s"); }
-        public static void DeleteAll() { Prefs.Clear(); Set("", "s"); }
-        public static void Save() { }
     }
 
     public static class Debug

@@ -23,7 +23,7 @@ namespace UnityEngine.UI
         public string text { get => value; set => this.value = value ?? ""; }
         public int fontSize = 14;
     }
-    public class Image : Graphic { public Sprite sprite; public float fillAmount = 1f; }
+    public class Image : Graphic { public Sprite sprite; }
     public class RawImage : Graphic { public Texture texture; }
     public class InputField : Behaviour
     {
@@ -33,7 +33,6 @@ namespace UnityEngine.UI
         public bool isFocused;
         public void ActivateInputField() => isFocused = true;
         public void DeactivateInputField() => isFocused = false;
-        public void Select() => isFocused = true;
     }
 }
 
@@ -74,7 +73,6 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.Audio
 {
-    public class AudioMixerGroup : Object { }
     public class AudioMixer : Object
     {
         readonly Dictionary<string, float> values = new Dictionary<string, float>();
@@ -106,7 +104,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke() { foreach (var c in calls.ToArray()) c(); }
         /// <summary>The listeners set up in the scene: here, the host's.</summary>
         public int GetPersistentEventCount() => calls.Count;
@@ -119,7 +116,7 @@ namespace UnityEngine.EventSystems
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public class PointerEventData { public int clickCount = 1; }
+    public class PointerEventData { }
 }
 
 namespace UnityEngine.Rendering

@@ -27,14 +27,10 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name;
 
-        public static void Destroy(Object o) => Destroy(o, 0f);
-        public static void Destroy(Object o, float t)
+        public static void Destroy(Object o)
         {
-            if (o is null) return;
-            if (t <= 0f) Host.toDestroy.Add(o);
-            else Host.delayedDestroy.Add((o, Time.time + t));
+            if (!(o is null)) Host.toDestroy.Add(o);
         }
-        public static void DestroyImmediate(Object o) => Host.DestroyNow(o);
 
         public static void DontDestroyOnLoad(Object o)
         {
@@ -212,8 +208,6 @@ namespace UnityEngine
             c.Step(0f);
             return c;
         }
-        public void StopCoroutine(Coroutine c) => coroutines.Remove(c);
-        public void StopAllCoroutines() => coroutines.Clear();
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -254,8 +248,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public abstract class PropertyAttribute : Attribute { }
     public class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
-    public class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
-    public class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute { }
 }
