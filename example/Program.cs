@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// The start: plays the host for the main menu scene. Runs frames, pressing the keys named on the
 /// command line (each held for one frame, one second apart; "wait" lets a second pass), then prints
 /// the texts shown and the scene that is active.
-///     dotnet run --project example -- Return Return Return Down Return
+///     dotnet run --project example -- Return Return Return Return Space Down Return
 /// </summary>
 public static class Program
 {
@@ -24,7 +24,7 @@ public static class Program
             if (index == 0) MenuScene.Build();
         };
         Host.Load(0);
-        Run(1f);
+        Run(1.5f);
         foreach (var key in args)
         {
             if (Enum.TryParse(key, true, out KeyCode code) && code != KeyCode.None ||
