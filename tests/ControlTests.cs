@@ -41,14 +41,10 @@ public class ControlTests : GameTest
 
         Ground(sc);
         ClearForces(sc);
-        Host.Press(KeyCode.W);
-        Run(Dt * 2);
-        Host.Release(KeyCode.W);
+        Hold(KeyCode.W, Dt * 2);
         Assert.True(sc.Stilt_L.torque.x < 0 && sc.Stilt_R.torque.x < 0);
         ClearForces(sc);
-        Host.Press(KeyCode.S);
-        Run(Dt * 2);
-        Host.Release(KeyCode.S);
+        Hold(KeyCode.S, Dt * 2);
         Assert.True(sc.Stilt_L.torque.x > 0);
 
         Host.Press(KeyCode.Mouse1);

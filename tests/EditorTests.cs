@@ -88,19 +88,13 @@ public class EditorTests : GameTest
         Assert.Same(crate, Cursor.GetComponent<LvlEdCursor>().obj);
         Tap(KeyCode.Mouse0);
         Assert.Equal("Crate", GameObject.Find("UI_Obj").transform.GetChild(0).GetComponent<Text>().text);
-        Host.Press(KeyCode.D);
-        Run(0.3f);
-        Host.Release(KeyCode.D);
-        Host.Press(KeyCode.W);
-        Run(0.1f);
-        Host.Release(KeyCode.W);
+        Hold(KeyCode.D, 0.3f);
+        Hold(KeyCode.W, 0.1f);
         var p = crate.transform.position;
         Assert.True(p.z > -6f && p.y > 3f);
         foreach (var c in new[] { p.x, p.y, p.z }) Assert.Equal(0f, c * 2 % 1f, 3);
         Assert.Equal(Mathf.Round(Cursor.transform.position.z * 2) / 2, p.z);
-        Host.Press(KeyCode.E);
-        Run(0.5f);
-        Host.Release(KeyCode.E);
+        Hold(KeyCode.E, 0.5f);
         Assert.Equal(20f, crate.transform.eulerAngles.x, 1);
         Tap(KeyCode.Mouse0);
         Assert.True(GameObject.Find("UI_Main") != null);
@@ -135,9 +129,7 @@ public class EditorTests : GameTest
     public void ALongRightPressOpensTheCatalogueWithoutSpawning()
     {
         Open();
-        Host.Press(KeyCode.Mouse1);
-        Run(0.7f);
-        Host.Release(KeyCode.Mouse1);
+        Hold(KeyCode.Mouse1, 0.7f);
         Run(Dt);
         Assert.Equal("Catalogue", ed.EdState);
         Assert.True(GameObject.Find("Catalogue") != null);
@@ -155,7 +147,7 @@ public class EditorTests : GameTest
         Tap(KeyCode.Mouse0);
         var rotX = typeof(LvlEd).GetField("RotValX", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         var seen = new System.Collections.Generic.List<float>();
-        void Hold(KeyCode key, float seconds)
+        void HoldAndWatch(KeyCode key, float seconds)
         {
             Host.Press(key);
             for (float t = 0; t < seconds; t += Dt)
@@ -167,8 +159,8 @@ public class EditorTests : GameTest
             Host.Release(key);
             Run(Dt);
         }
-        Hold(KeyCode.Q, 0.3f);
-        Hold(KeyCode.E, 0.8f);
+        HoldAndWatch(KeyCode.Q, 0.3f);
+        HoldAndWatch(KeyCode.E, 0.8f);
         Assert.Equal(new[] { 360f, 350f, 340f, 350f, 360f, 0f, 10f }, seen.Take(7));
     }
 }

@@ -53,6 +53,14 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    /// <summary>Holds a key down for a span of seconds, then lets it go.</summary>
+    protected static void Hold(KeyCode key, float seconds)
+    {
+        Host.Press(key);
+        Run(seconds);
+        Host.Release(key);
+    }
+
     /// <summary>Presses a key for one frame, then releases it for the next.</summary>
     protected static void Tap(params KeyCode[] keys)
     {

@@ -102,9 +102,7 @@ public class LevelTests : GameTest
         StartPlaying();
         Hit(s.CL.Fella);
         Run(0.1f);
-        Host.Press(KeyCode.N);
-        Run(1.2f);
-        Host.Release(KeyCode.N);
+        Hold(KeyCode.N, 1.2f);
         Run(1.2f);
         Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
         var save = LevelScene.Current.Save;

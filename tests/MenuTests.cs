@@ -113,9 +113,7 @@ public class MenuTests : GameTest
         Assert.Equal(3, mi.IndNum);
         Tap(KeyCode.DownArrow);
         Assert.Equal(0, mi.IndNum);
-        Host.Press(KeyCode.DownArrow);
-        Run(0.5f);
-        Host.Release(KeyCode.DownArrow);
+        Hold(KeyCode.DownArrow, 0.5f);
         Run(Dt);
         Assert.True(mi.IndNum >= 2);
         mi.SetIndicatorPos(2);

@@ -260,9 +260,7 @@ public class PropTests : GameTest
         Assert.Equal("boo", special.GetComponent<AudioSource>().clip.name);
 
         int buckets = spawner.transform.childCount;
-        Host.Press(KeyCode.UpArrow);
-        Run(0.6f);
-        Host.Release(KeyCode.UpArrow);
+        Hold(KeyCode.UpArrow, 0.6f);
         Assert.Equal(buckets + 1, spawner.transform.childCount);
         Assert.Equal(-100f, spawner.transform.GetChild(buckets).position.x);
         Assert.True(GameObject.Find("Smoke") == null);

@@ -99,9 +99,7 @@ public class RunTests : GameTest
         LevelTests.StartPlaying();
         LevelTests.Hit(s.CL.Fella);
         Run(0.1f);
-        Host.Press(KeyCode.Return);
-        Run(1.3f);
-        Host.Release(KeyCode.Return);
+        Hold(KeyCode.Return, 1.3f);
         Run(1.2f);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
     }
