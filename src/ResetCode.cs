@@ -51,7 +51,6 @@ public class ResetCode : MonoBehaviour
         if (GetComponent<Catapult>()) GetComponent<Catapult>().Reset();
         if (GetComponent<CollapsingBridge>()) GetComponent<CollapsingBridge>().Reset();
         if (GetComponent<LaserCode>()) GetComponent<LaserCode>().Reset();
-        if (GetComponent<MoveCode>()) GetComponent<MoveCode>().Reset();
         if (GetComponent<PlatformMove>()) GetComponent<PlatformMove>().Reset();
         if (GetComponent<PlatformMove3>()) GetComponent<PlatformMove3>().Reset();
         if (GetComponent<PlatformMove4>()) GetComponent<PlatformMove4>().Reset();

@@ -55,7 +55,7 @@ public class PropTests : GameTest
     [Fact]
     public void PropsActOnTheirCueAndArePutBackAtTheNextAttempt()
     {
-        GameObject catapult = null, bridge = null, platform = null, tree = null, laser = null, gift = null;
+        GameObject catapult = null, saw = null, bridge = null, platform = null, tree = null, laser = null, gift = null;
         GetDressed hatSlot = null;
         var bowler = Host.Prefab(() =>
         {
@@ -74,6 +74,8 @@ public class PropTests : GameTest
             c.Audio_tick = Obj("Tick", catapult.transform, typeof(AudioSource)).GetComponent<AudioSource>();
             c.Audio_ding = Obj("Ding", catapult.transform, typeof(AudioSource)).GetComponent<AudioSource>();
             c.countdownfrom = 1f; c.countdownspeed = 10f;
+            saw = Prop("Saw", new Vector3(0, 0, -60), typeof(MoveCode));
+            saw.GetComponent<MoveCode>().Move = Vector3.up;
             bridge = Prop("Bridge", new Vector3(0, 0, -20), typeof(CollapsingBridge), typeof(AudioSource));
             bridge.GetComponent<Rigidbody>().isKinematic = true;
             bridge.GetComponent<CollapsingBridge>().crumbleTime = 0.5f;
@@ -129,6 +131,7 @@ public class PropTests : GameTest
         Assert.True(catapult.transform.Find("Stopper").gameObject.activeSelf);
         Assert.True(bridge.GetComponent<Rigidbody>().isKinematic);
         Assert.Equal(new Vector3(0, 0, -30), platform.transform.position);
+        Assert.Equal(new Vector3(0, 0, -60), saw.transform.position);
         Assert.True(gift.transform.GetChild(0).gameObject.activeSelf && gift.GetComponent<BoxCollider>().enabled);
         Assert.Equal(RigidbodyConstraints.FreezeAll, platform.GetComponent<Rigidbody>().constraints);
         LevelTests.StartPlaying();
@@ -136,6 +139,7 @@ public class PropTests : GameTest
         Assert.Equal(RigidbodyConstraints.None, platform.GetComponent<Rigidbody>().constraints);
         Run(0.5f);
         Assert.Equal(new Vector3(0, 0, -30), platform.transform.position);
+        Assert.True(saw.transform.position.y > 0.4f);
         Touch(laser, Part("Guy-Head"));
         Assert.Equal(State.Lost, Globals.CurrentState);
     }
