@@ -51,7 +51,9 @@ public class MenuScene
         Host.Asset("Audio/MusicPlayer", music);
         var fade = new GameObject("FadeToBlack");
         fade.AddComponent<Animator>();
-        fade.AddComponent<ScreenFader>().mixerMaster = Mixer;
+        var fader = fade.AddComponent<ScreenFader>();
+        fader.mixerMaster = Mixer;
+        fader.FadeOut = true;
         Host.Asset("FadeToBlack", fade);
         return true;
     }
@@ -178,8 +180,8 @@ public class MenuScene
 
     /// <summary>
     /// Plays the animations' part: an Animation that plays ends after a second and then fires its
-    /// object's SetThingsUp UE1 (the animation event); a fader's animation calls
-    /// ScreenFader.GoToScene at its end, after a second.
+    /// object's SetThingsUp UE1 (the animation event); a fader's animation runs its animator's
+    /// normalizedTime over that second and then calls ScreenFader.GoToScene.
     /// </summary>
     public static void Animate(float dt)
     {
@@ -194,6 +196,7 @@ public class MenuScene
         foreach (var fader in Host.All<ScreenFader>())
         {
             playing[fader] = playing.TryGetValue(fader, out var t) ? t + dt : dt;
+            fader.GetComponent<Animator>().normalizedTime = playing[fader];
             if (playing[fader] >= 1f && playing[fader] < 1f + dt) fader.GoToScene();
         }
     }

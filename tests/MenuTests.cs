@@ -146,7 +146,13 @@ public class MenuTests : GameTest
         var m = Menu();
         var music = GameObject.Find("MusicPlayer(Clone)");
         m.MenuInteract.ChangeScene(2);
-        Run(1.5f);
+        Run(0.5f);
+        var saved = Mathf.Log10(PlayerPrefs.GetInt("Options_VolumeSound") * 0.1f) * 20;
+        MenuScene.Mixer.GetFloat("SoundVol", out var sound);
+        MenuScene.Mixer.GetFloat("MusicVol", out var musicVol);
+        Assert.InRange(sound, -80f, saved - 1f);
+        Assert.InRange(musicVol, -79f, -1f);
+        Run(1f);
         Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
         var now = GameObject.Find("MusicPlayer(Clone)");
         Assert.True(music == null);

@@ -158,8 +158,10 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public readonly Dictionary<string, int> ints = new Dictionary<string, int>();
+        /// <summary>How far the current state has played, as the host sets it.</summary>
+        public float normalizedTime;
         public void SetInteger(string name, int value) => ints[name] = value;
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo();
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { normalizedTime = normalizedTime };
     }
 
     public class AudioClip : Object { }
