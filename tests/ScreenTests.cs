@@ -235,6 +235,7 @@ public class ScreenTests : GameTest
         Assert.Equal("Ultra", Value(o.btnQuality));
         foreach (var _ in Enumerable.Range(0, 5)) o.Quality(0);
         Assert.Equal("Low", Value(o.btnQuality));
+        o.Quality(1);
         o.Resolution(1);
         Assert.Equal(1, PlayerPrefs.GetInt("Options_Resolution"));
         o.Resolution(0);
@@ -257,5 +258,11 @@ public class ScreenTests : GameTest
         o.InvertCtrl();
         save.Load(1);
         Assert.Equal(1, save.inv[0]);
+
+        Host.Reset();
+        m = MenuTests.Menu();
+        m.Options.SetActive(true);
+        Run(Dt);
+        Assert.Equal("Medium", Value(m.Options.GetComponent<Options>().btnQuality));
     }
 }

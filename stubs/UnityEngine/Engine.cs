@@ -1,6 +1,7 @@
 // Stand-in for Unity's engine services (UnityEngine): Time, Input, Application, PlayerPrefs
-// (kept in a file under Application.persistentDataPath), Debug, Screen, QualitySettings,
-// Cursor, Resources (the host's assets), Physics and GUI. Plain: they keep the values set on them.
+// (kept in a file under Application.persistentDataPath), Debug, Screen, QualitySettings (its
+// level kept with the PlayerPrefs), Cursor, Resources (the host's assets), Physics and GUI.
+// Plain: they keep the values set on them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -136,10 +137,10 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        internal static int quality;
         public static int vSyncCount;
-        public static int GetQualityLevel() => quality;
-        public static void SetQualityLevel(int level) => quality = level;
+        /// <summary>The engine keeps the level between runs, here with the PlayerPrefs.</summary>
+        public static int GetQualityLevel() => PlayerPrefs.GetInt("UnityGraphicsQuality");
+        public static void SetQualityLevel(int level) => PlayerPrefs.SetInt("UnityGraphicsQuality", level);
     }
 
     public enum CursorLockMode { None, Locked, Confined }
