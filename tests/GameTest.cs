@@ -35,10 +35,13 @@ public abstract class GameTest : IDisposable
         .Where(f => !f.IsLiteral && !f.IsInitOnly && !f.DeclaringType.IsGenericTypeDefinition)
         .Select(f => (f, f.GetValue(null) is Array a ? a.Clone() : f.GetValue(null))).ToList();
 
+    /// <summary>A test whose scripts threw fails, though the frame went on.</summary>
     public void Dispose()
     {
+        var errors = Host.errors.Select(e => e.ToString()).ToList();
         Host.Reset();
         Directory.Delete(DataPath, true);
+        Assert.Empty(errors);
     }
 
     protected const float Dt = 0.02f;

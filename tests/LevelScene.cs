@@ -139,8 +139,10 @@ public class LevelScene
         s.PauseMenu = Obj("PauseMenu", null, typeof(Canvas));
         var pauseMenu = s.PauseMenu.AddComponent<MenuInteract>();
         var buttons = Obj("Buttons", s.PauseMenu.transform).transform;
-        s.CL = s.LevelStuff.AddComponent<CurrentLevel>();
+        // GameUI's Update runs before CurrentLevel's, so btn_Skip is shown before it is looked up
+        // in the frame in which a trigger has lost the attempt.
         s.UI = s.LevelStuff.AddComponent<GameUI>();
+        s.CL = s.LevelStuff.AddComponent<CurrentLevel>();
         s.Save = s.LevelStuff.AddComponent<SaveCode>();
         MenuScene.Button(buttons, "btn_Resume", pauseMenu, () => s.CL.PauseGame(0));
         MenuScene.Button(buttons, "btn_Photo", pauseMenu, () => s.CL.PhotoMode(1));

@@ -78,6 +78,7 @@ public class ScreenTests : GameTest
         var mi = panel.GetComponent<MenuInteract>();
         var ls = panel.AddComponent<LevelSelector>();
         ls.LevelSet = set;
+        ls.LInfo = set.Levels.Select(l => l.gameObject).ToArray();
         new GameObject("Text_LevelInfo", typeof(Text));
         var video = new GameObject("VideoImage", typeof(VideoPlayer), typeof(RawImage));
         var stream = video.AddComponent<StreamVideo>();
@@ -91,6 +92,10 @@ public class ScreenTests : GameTest
         b.GetChild(1).GetComponent<HoverCode>().UE_More.AddListener(() => ls.Level(1));
         ls.LeaderboardsCanvas = Leaderboards().gameObject;
         panel.SetActive(true);
+        // As in the engine, the first OnEnable runs before Start has found the SaveCode, so its
+        // SetLevel throws and is logged; Start then shows entry 1.
+        Assert.IsType<System.NullReferenceException>(Assert.Single(Host.errors));
+        Host.errors.Clear();
         Run(0.1f);
         return ls;
     }
