@@ -264,15 +264,33 @@ public class ControlTests : GameTest
         Host.Release(KeyCode.Mouse1);
         Assert.Equal(2, Step(t, false));
         Assert.Equal(4, beep.plays);
-        Host.Press(KeyCode.R);
-        Run(Dt);
+        Tap(KeyCode.W, KeyCode.S, KeyCode.A, KeyCode.D);
+        Run(1.2f);
+        Tap(KeyCode.Space);
+        Assert.Equal(4, Step(t, false));
+        Tap(KeyCode.Mouse0, KeyCode.Mouse1);
+        Run(1.2f);
+        Tap(KeyCode.A, KeyCode.D);
+        Run(1.2f);
+        Assert.Equal(6, Step(t, false));
+        Host.Press(KeyCode.A);
+        Host.Press(KeyCode.D);
+        Host.SetAxis("Mouse Y", 1f);
+        Run(1.2f);
+        Host.SetAxis("Mouse Y", 0f);
+        Host.Release(KeyCode.A);
+        Host.Release(KeyCode.D);
+        Tap(KeyCode.W, KeyCode.S);
+        Run(1.2f);
+        Assert.Equal(8, Step(t, false));
+        Tap(KeyCode.Space);
         Assert.Equal(State.Intro, Globals.CurrentState);
         Assert.Equal(0, LevelScene.Current.CL.attempts);
         Assert.False(t.TutorialScene_KB.activeSelf);
     }
 
     [Fact]
-    public void TheGamepadTutorialAdvancesOnThePadAndLLeaves()
+    public void TheGamepadTutorialAdvancesOnThePadLeavesAndSkips()
     {
         LevelScene.Extra = Tutorial;
         LevelTests.Level(1);
@@ -290,6 +308,11 @@ public class ControlTests : GameTest
         Assert.Equal(2, Step(t, true));
         Host.Press(KeyCode.L);
         Run(1.2f);
+        Host.Release(KeyCode.L);
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        Assert.NotSame(t, Host.All<Lvl01code>().Single());
+        pad.Action4.Set(1);
+        Run(Dt);
+        Assert.Equal(State.Intro, Globals.CurrentState);
     }
 }

@@ -39,19 +39,26 @@ public class SaveTests : GameTest
     {
         var save = NewSave();
         save.Load(2);
-        save.ResetSR();
+        save.ResetIF();
         Globals.SRlvlcount = 2;
         Globals.SRlvl = 1;
         save.SaveSR(2, 10f);
         Globals.SRlvl = 2;
         save.SaveSR(3, 5f);
+        Globals.IFlvlcount = 2;
+        Globals.IFlvl = 1;
+        save.SaveIF(2, 7f);
+        Globals.IFlvl = 2;
+        save.SaveIF(3, 4f);
 
         var next = NewSave();
         next.Load(2);
         Assert.Equal(15f, next.SR_special_time[0]);
         Assert.Equal(15f, next.SR_special_final[0]);
         Assert.Equal("15.00", next.SR_special_finalstring[0]);
-        Assert.Equal("-", next.IF_special_finalstring[0]);
+        Assert.Equal(11f, next.IF_special_time[0]);
+        Assert.Equal(11f, next.IF_special_final[0]);
+        Assert.Equal("11.00", next.IF_special_finalstring[0]);
     }
 
     [Fact]
