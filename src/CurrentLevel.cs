@@ -462,8 +462,14 @@ public class CurrentLevel : MonoBehaviour
 		// Globals.device is refreshed every frame, so PauseGame and StartLevel change the dead
 		// zone on the device currently in use.
 		InputDevice inputDevice = Globals.device = InputManager.ActiveDevice;
-		if (inputDevice.IsActive) Globals.IsGamepad = true;
-		else if (Input.anyKeyDown) Globals.IsGamepad = false;
+		if (inputDevice.IsActive)
+		{
+			Globals.IsGamepad = true;
+		}
+		else if (Input.anyKeyDown)
+		{
+			Globals.IsGamepad = false;
+		}
 
 		if (Fella != null)
 		{

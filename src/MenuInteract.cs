@@ -81,8 +81,14 @@ public class MenuInteract : MonoBehaviour
 		// the last used pad, and IsGamepad follows whether the pad or the keyboard and mouse was
 		// used last.
 		Globals.device = InControl.InputManager.ActiveDevice;
-		if (Globals.device.IsActive) Globals.IsGamepad = true;
-		else if (Input.anyKeyDown) Globals.IsGamepad = false;
+		if (Globals.device.IsActive)
+		{
+			Globals.IsGamepad = true;
+		}
+		else if (Input.anyKeyDown)
+		{
+			Globals.IsGamepad = false;
+		}
 
 		if (Input.GetKeyDown(KeyCode.Escape) || Globals.device.Action2.WasPressed)
 		{
