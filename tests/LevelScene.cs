@@ -28,6 +28,13 @@ public class LevelScene
         var info = hat.GetComponent<ClothingInfo>();
         info.ItemNum = 112; info.Cat = "Hat"; info.NameENG = "Top hat"; info.InfoENG = "Very tall";
         Host.Asset("Clothes/Hats/Tophat", hat);
+        Host.Asset("Bats", Host.Prefab(() =>
+        {
+            var bats = Obj("Bats");
+            Obj("Wings", bats.transform);
+            Obj("Flock", bats.transform, typeof(ParticleSystem));
+            return bats;
+        }));
         Host.SceneBuilder = i => { if (i == 0) MenuScene.Build(); else Build(); };
     }
 

@@ -192,9 +192,6 @@ public class PropTests : GameTest
             Host.Asset("WindAudio", Obj("WindAudio", null, typeof(AudioSource)));
             Host.Asset("FadeFromBlack", Obj("FadeFromBlack"));
             Host.Asset("Audio/boo", new AudioClip { name = "boo" });
-            var bats = Host.Asset("Bats", Obj("Bats"));
-            Obj("Wings", bats.transform);
-            Obj("Flock", bats.transform, typeof(ParticleSystem));
             return Host.Asset("Bucket", Obj("Bucket"));
         });
         Globals.SpecialTheme = "Halloween";

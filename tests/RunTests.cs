@@ -50,7 +50,10 @@ public class RunTests : GameTest
         Assert.Equal(before, (float)s.CL.timer);
         LevelTests.StartPlaying();
         Run(0.5f);
-        Assert.InRange(float.Parse(s.Txts[2].text.TrimEnd('s')), first + s.CL.stseconds - 2 * Dt, first + s.CL.stseconds);
+        // GameUI, updated before CurrentLevel, shows the time of the frame before.
+        var shown = (first + s.CL.stseconds).ToString("0.00") + "s";
+        Run(Dt);
+        Assert.Equal(shown, s.Txts[2].text);
         LevelTests.Cross(s);
         Run(2.1f);
         Assert.InRange(s.Save.SR_special_time[0], first + before + 0.4f, first + before + 1.5f);

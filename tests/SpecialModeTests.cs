@@ -61,9 +61,6 @@ public class SpecialModeTests : GameTest
             var fp = Host.Asset("FPCam", new GameObject("FPCam"));
             foreach (var n in new[] { "Cam", "Down", "Fwd" }) new GameObject(n).transform.SetParent(fp.transform);
             fp.AddComponent<FPCamCode>();
-            var bats = Host.Asset("Bats", new GameObject("Bats"));
-            new GameObject("Wings").transform.SetParent(bats.transform);
-            new GameObject("Flock", typeof(ParticleSystem)).transform.SetParent(bats.transform);
             return true;
         });
     });
