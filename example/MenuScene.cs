@@ -34,6 +34,7 @@ public class MenuScene
         scenes.Add("Assets/Scenes/99 - Level Editor.unity");
         Host.SetScenes(scenes.ToArray());
         Host.Prefab(() => Assets(scenes.Count));
+        Host.Animators = Animate;
     }
 
     static bool Assets(int sceneCount)

@@ -50,7 +50,6 @@ public static class Program
     static void Step()
     {
         Host.Frame(Dt);
-        MenuScene.Animate(Dt);
     }
 
     static void Run(float seconds)

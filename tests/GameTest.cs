@@ -46,14 +46,10 @@ public abstract class GameTest : IDisposable
 
     protected const float Dt = 0.02f;
 
-    /// <summary>Runs frames for a span of seconds, playing the animations' part.</summary>
+    /// <summary>Runs frames for a span of seconds.</summary>
     protected static void Run(float seconds)
     {
-        for (float t = 0; t < seconds - 1e-4f; t += Dt)
-        {
-            Host.Frame(Dt);
-            MenuScene.Animate(Dt);
-        }
+        for (float t = 0; t < seconds - 1e-4f; t += Dt) Host.Frame(Dt);
     }
 
     /// <summary>Holds a key down for a span of seconds, then lets it go.</summary>

@@ -158,6 +158,8 @@ public class MenuTests : GameTest
         Assert.True(music == null);
         Assert.Equal("music2", now.GetComponent<AudioSource>().clip.name);
         Assert.True(now.GetComponent<AudioSource>().isPlaying);
+        MenuScene.Mixer.GetFloat("MusicVol", out musicVol);
+        Assert.Equal(Mathf.Log10(PlayerPrefs.GetInt("Options_VolumeMusic") * 0.1f) * 20, musicVol);
     }
 
     [Fact]
