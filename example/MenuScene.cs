@@ -184,7 +184,7 @@ public class MenuScene
     /// object's SetThingsUp UE1 (the animation event); a fader's animation runs its animator's
     /// normalizedTime over that second and then calls ScreenFader.GoToScene.
     /// </summary>
-    public static void Animate(float dt)
+    static void Animate(float dt)
     {
         foreach (var anim in Host.All<Animation>().Where(a => a.isPlaying))
         {

@@ -32,7 +32,7 @@ public static class Program
             {
                 Console.WriteLine($"[host] key {code}");
                 Host.Press(code);
-                Step();
+                Host.Frame(Dt);
                 Host.Release(code);
             }
             else if (key != "wait") Console.WriteLine($"[host] unknown key {key}");
@@ -47,13 +47,8 @@ public static class Program
         Console.WriteLine($"[host] active scene: {UnityEngine.SceneManagement.SceneManager.GetActiveScene().name}");
     }
 
-    static void Step()
-    {
-        Host.Frame(Dt);
-    }
-
     static void Run(float seconds)
     {
-        for (float t = 0; t < seconds; t += Dt) Step();
+        for (float t = 0; t < seconds; t += Dt) Host.Frame(Dt);
     }
 }
