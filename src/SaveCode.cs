@@ -263,7 +263,7 @@ public class SaveCode : MonoBehaviour {
         SetupFile();
 
         //Check for the reached level
-        if (level + 1 > data.levelreached) {
+        if (level + 1 > data.IF_special_levelreached[Globals.SpecialModeInt]) {
             data.IF_special_levelreached[Globals.SpecialModeInt] = level + 1;
         }
 
@@ -310,7 +310,7 @@ public class SaveCode : MonoBehaviour {
             if (File.Exists(Application.persistentDataPath + "/" + Steamworks.SteamUser.GetSteamID() + "/" + "playerInfo.dat")) {
                 //check if the save file is the newest version.
                 if (PlayerPrefs.GetInt("DataBaseVer") != databaseversion) {
-                    UpdateDatabase(1);
+                    UpdateDatabase(level, 1);
                     return;
                 }
                 LoadProcess(level, 1);
@@ -324,7 +324,7 @@ public class SaveCode : MonoBehaviour {
             if (File.Exists(Application.persistentDataPath + "/" + "playerInfo.dat")) {
                 //check if the save file is the newest version.
                 if (PlayerPrefs.GetInt("DataBaseVer") != databaseversion) {
-                    UpdateDatabase(0);
+                    UpdateDatabase(level, 0);
                     return;
                 }
                 LoadProcess(level, 0);
@@ -457,7 +457,7 @@ public class SaveCode : MonoBehaviour {
         file.Close();
     }
 
-    private void UpdateDatabase(int platform) {
+    private void UpdateDatabase(int level, int platform) {
         try {
             print("updating database!");
 
@@ -650,9 +650,15 @@ public class SaveCode : MonoBehaviour {
                 file = File.Create(Application.persistentDataPath + "/" + Steamworks.SteamUser.GetSteamID() + "/" + "playerInfo.dat");
             }
 
+            PlayerData olddata = data;
             data = new PlayerData();
             //Assign the important information copied from the old file
 
+            data.medal = olddata.medal ?? data.medal;
+            data.invCtrl = olddata.invCtrl ?? data.invCtrl;
+            data.ctrlDevice = olddata.ctrlDevice ?? data.ctrlDevice;
+            data.XP = olddata.XP;
+            data.specialMode = olddata.specialMode;
             data.levelreached = bestlevel;
             data.thislevel = currentLevel;
             data.clothes = clothes;
@@ -717,10 +723,13 @@ public class SaveCode : MonoBehaviour {
             PlayerPrefs.SetInt("DataBaseVer", databaseversion);
 
             //load the files
-            LoadProcess(1, platform);
+            LoadProcess(level, platform);
 
         } catch (System.Exception e) {
             print(e);
+            if (file != null) {
+                file.Close();
+            }
             print("Couldn't update database, Creating new");
             CreateFile(platform);
         }

@@ -39,6 +39,7 @@ public class SaveTests : GameTest
     {
         var save = NewSave();
         save.Load(2);
+        save.SaveCurrentLevel(10);
         save.ResetIF();
         Globals.SRlvlcount = 2;
         Globals.SRlvl = 1;
@@ -59,6 +60,7 @@ public class SaveTests : GameTest
         Assert.Equal(11f, next.IF_special_time[0]);
         Assert.Equal(11f, next.IF_special_final[0]);
         Assert.Equal("11.00", next.IF_special_finalstring[0]);
+        Assert.Equal(4, next.IF_special_levelreached[0]);
     }
 
     [Fact]
@@ -72,6 +74,7 @@ public class SaveTests : GameTest
         Globals.Player = 1;
         save.SaveChar("charShoes", 4);
         save.SaveName("Bo");
+        save.SaveInv(1);
         PlayerPrefs.SetInt("DataBaseVer", 12);
 
         var updated = NewSave();
@@ -82,10 +85,19 @@ public class SaveTests : GameTest
         Assert.Equal(1, updated.clothes[9]);
         Assert.Equal(4, updated.charShoes[1]);
         Assert.Equal("Bo", updated.names[1]);
+        Assert.Equal(1, updated.inv[1]);
 
         var next = NewSave();
         next.Load(3);
         Assert.Equal(20f, next.bestfinaltime);
         Assert.Equal(7, next.bestlevel);
+
+        File.WriteAllText(SavePath, "not a save");
+        PlayerPrefs.SetInt("DataBaseVer", 12);
+        NewSave().Load(3);
+        var fresh = NewSave();
+        fresh.Load(3);
+        Assert.Equal(13, PlayerPrefs.GetInt("DataBaseVer"));
+        Assert.Equal(1, fresh.bestlevel);
     }
 }
