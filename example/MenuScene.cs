@@ -150,8 +150,9 @@ public class MenuScene
         mmc.LogoImg = Enumerable.Range(0, 4).Select(i => new Sprite { name = "logo" + i }).ToArray();
         mmc.LogoAnim2 = new AnimationClip { name = "logo2" };
         mmc.DefaultItems = new[] { 1, 2, 3 }.Select(i => { var c = Host.Prefab(() => new GameObject("item" + i).AddComponent<ClothingInfo>()); c.ItemNum = i; return c; }).ToArray();
-        // The campaign's set maps its index to the build index (0 to 11, 11 the ending); the extra
-        // set's first entry is the campaign's last. The runs' sets are read from their index 1.
+        // The campaign's set maps its index to the build index (0 the menu, 1 to 11 its levels);
+        // the extra set's first entry is the campaign's last. The runs' sets are read from their
+        // index 1.
         mmc.LSI_SP = LevelSet(0, MainLevels);
         mmc.LSI_Extra = LevelSet(MainLevels - 1, ExtraLevels + 1);
         mmc.LSI_SR = LevelSet(1, 5);

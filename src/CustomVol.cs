@@ -12,16 +12,16 @@ public class CustomVol : MonoBehaviour
 
     private void Start()
     {
-        // 11 means "leave the mixer value as is". Otherwise the value is log-scaled: 10 gives 0.1,
-        // and 1 gives 0.
+        // 11 means "leave the mixer value as is". Otherwise the value 0..10 maps to decibels as in
+        // the options menu: 10 gives 0 dB, 5 about -6 dB and 0 gives -80 dB.
         if (SoundVol != 11)
         {
-            mixerMaster.SetFloat("SoundVol", Mathf.Log10(SoundVol) * 0.1f);
+            mixerMaster.SetFloat("SoundVol", Mathf.Max(Mathf.Log10(SoundVol * 0.1f) * 20, -80f));
         }
 
         if (MusicVol != 11)
         {
-            mixerMaster.SetFloat("MusicVol", Mathf.Log10(MusicVol) * 0.1f);
+            mixerMaster.SetFloat("MusicVol", Mathf.Max(Mathf.Log10(MusicVol * 0.1f) * 20, -80f));
         }
     }
 

@@ -70,8 +70,11 @@ public class LevelSelector : MonoBehaviour
     void OnEnable()
     {
         // Reapplies the current entry when the menu is shown again, so times saved elsewhere are
-        // redrawn.
-        SetLevel(lvl);
+        // redrawn. The first time, Start has not found the save yet and shows entry 1 itself.
+        if (SC != null)
+        {
+            SetLevel(lvl);
+        }
     }
 
     // Update is called once per frame

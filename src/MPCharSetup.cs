@@ -117,7 +117,7 @@ public class MPCharSetup : MonoBehaviour
     public void NextPlayer()
     {
         // An empty name is replaced by a localized default for the player being left, e.g. "Player
-        // 2"; for French and unlisted languages nothing is saved.
+        // 2"; for unlisted languages nothing is saved.
         if (NameInput.text == "" && player != 0)
         {
             print("no name entered, fill out default");
@@ -140,6 +140,10 @@ public class MPCharSetup : MonoBehaviour
             else if (MultiLanguageManager.GetCurrentLanguage() == SystemLanguage.ChineseSimplified)
             {
                 SC.SaveName("玩家 " + player);
+            }
+            else if (MultiLanguageManager.GetCurrentLanguage() == SystemLanguage.French)
+            {
+                SC.SaveName("Joueur " + player);
             }
             else if (MultiLanguageManager.GetCurrentLanguage() == SystemLanguage.Japanese)
             {

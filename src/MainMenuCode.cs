@@ -109,9 +109,9 @@ public class MainMenuCode : MonoBehaviour
 				}
 			}
 
-			// With 12 main levels MaxLevel is 10; a bestlevel above it unlocks the extra levels
-			// and the new content intro.
-			Globals.MaxLevel = LSI_SP.Levels.Length - 2;
+			// With 12 main levels MaxLevel is 11, the last; a bestlevel above it unlocks the extra
+			// levels and the new content intro.
+			Globals.MaxLevel = LSI_SP.Levels.Length - 1;
 
 
 			//Level infos:

@@ -176,7 +176,7 @@ public class MenuInteract : MonoBehaviour
 			{
 				NavDir = "left";
 			}
-			else if (Input.GetKey(KeyCode.RightArrow) || Globals.device.Action1 || Globals.device.DPadRight)
+			else if (Input.GetKey(KeyCode.RightArrow) || Globals.device.DPadRight)
 			{
 				NavDir = "right";
 			}
@@ -219,7 +219,7 @@ public class MenuInteract : MonoBehaviour
 					Audio_Up.Play();
 				}
 			}
-			if (Input.GetKeyDown(KeyCode.RightArrow) || Globals.device.Action1.WasPressed || Globals.device.DPadRight.WasPressed)
+			if (Input.GetKeyDown(KeyCode.RightArrow) || Globals.device.DPadRight.WasPressed)
 			{
 				if (Buttons[IndNum].GetComponent<HoverCode>().UE_More.GetPersistentEventCount() != 0)
 				{
@@ -293,13 +293,13 @@ public class MenuInteract : MonoBehaviour
 
 	public void SetBtns()
 	{
-		// Childcount is added to, not reset, here; LevelBtnsReset sets it back to 0 before the
-		// next call.
+		// Childcount reaches up to the last active child, so each button keeps its sibling index
+		// in Buttons, the index that HoverCode and IndNum use.
 		for (int i = 0; i < ButtonsParent.transform.childCount; i++)
 		{
 			if (ButtonsParent.transform.GetChild(i).gameObject.activeSelf)
 			{
-				Childcount++;
+				Childcount = i + 1;
 			}
 		}
 
@@ -342,14 +342,14 @@ public class MenuInteract : MonoBehaviour
 	{
 		if (Buttons.Length != 1)
 		{
-			// Null entries are stepped over by one in the direction of travel, and the neighbour
-			// on the side it came from gets the hover exit event.
+			// Null entries are stepped over by one in the direction of travel, wrapping at the
+			// ends, and the button highlighted until now gets the hover exit event.
 			if (i > IndNum)
 			{
 				Audio_Down.Play();
-				if (Buttons[i - 1] != null && Buttons[i - 1].GetComponent<HoverCode>().UE_HoverExit != null)
+				if (Buttons[IndNum] != null && Buttons[IndNum].GetComponent<HoverCode>().UE_HoverExit != null)
 				{
-					Buttons[i - 1].GetComponent<HoverCode>().UE_HoverExit.Invoke();
+					Buttons[IndNum].GetComponent<HoverCode>().UE_HoverExit.Invoke();
 				}
 				if (Buttons[i] != null)
 				{
@@ -357,15 +357,15 @@ public class MenuInteract : MonoBehaviour
 				}
 				else
 				{
-					IndNum = i + 1;
+					IndNum = (i + 1) % Buttons.Length;
 				}
 			}
 			else
 			{
 				Audio_Up.Play();
-				if (Buttons[i + 1] != null && Buttons[i + 1].GetComponent<HoverCode>().UE_HoverExit != null)
+				if (Buttons[IndNum] != null && Buttons[IndNum].GetComponent<HoverCode>().UE_HoverExit != null)
 				{
-					Buttons[i + 1].GetComponent<HoverCode>().UE_HoverExit.Invoke();
+					Buttons[IndNum].GetComponent<HoverCode>().UE_HoverExit.Invoke();
 				}
 				if (Buttons[i] != null)
 				{
@@ -373,7 +373,7 @@ public class MenuInteract : MonoBehaviour
 				}
 				else
 				{
-					IndNum = i - 1;
+					IndNum = (i - 1 + Buttons.Length) % Buttons.Length;
 				}
 			}
 

@@ -32,14 +32,15 @@ public class ScreenFader : MonoBehaviour
                 audioTimer += Time.deltaTime;
 
                 // Sound goes from -80 dB up to either the custom gain or the saved level,
-                // converted with the same dB formula the options menu uses.
+                // converted with the same dB formula the options menu uses, 0 giving -80 dB; music
+                // ramps up to its custom gain likewise.
                 if (UseCustomSoundVol)
                     mixerMaster.SetFloat("SoundVol", Mathf.Lerp(-80, CustomSoundVol, audioTimer));
                 else
-                    mixerMaster.SetFloat("SoundVol", Mathf.Lerp(-80, Mathf.Log10(PlayerPrefs.GetInt("Options_VolumeSound") * 0.1f) * 20, audioTimer));
+                    mixerMaster.SetFloat("SoundVol", Mathf.Lerp(-80, Mathf.Max(Mathf.Log10(PlayerPrefs.GetInt("Options_VolumeSound") * 0.1f) * 20, -80f), audioTimer));
 
                 if (UseCustomMusicVol)
-                    mixerMaster.SetFloat("MusicVol", Mathf.Log10(CustomMusicVol) * 0.1f);
+                    mixerMaster.SetFloat("MusicVol", Mathf.Lerp(-80, CustomMusicVol, audioTimer));
             }
         }
 
@@ -50,12 +51,12 @@ public class ScreenFader : MonoBehaviour
                 GetComponent<Animator>().SetInteger("fade", 2);
                 audioTimer += Time.deltaTime;
 
-                mixerMaster.SetFloat("SoundVol", Mathf.Lerp(Mathf.Log10(PlayerPrefs.GetInt("Options_VolumeSound") * 0.1f) * 20, -80f, audioTimer));
+                mixerMaster.SetFloat("SoundVol", Mathf.Lerp(Mathf.Max(Mathf.Log10(PlayerPrefs.GetInt("Options_VolumeSound") * 0.1f) * 20, -80f), -80f, audioTimer));
 
                 // Music fades out only when the next level uses a different clip, so the same
                 // track keeps playing across scenes.
                 if (GameObject.Find("MusicPlayer(Clone)") != null && GameObject.Find("MusicPlayer(Clone)").GetComponent<AudioSource>().clip != Globals.LInfo[Destination].GetComponent<LevelInfo>().Music)
-                    mixerMaster.SetFloat("MusicVol", Mathf.Lerp(Mathf.Log10(PlayerPrefs.GetInt("Options_VolumeMusic") * 0.1f) * 20, -80, audioTimer));
+                    mixerMaster.SetFloat("MusicVol", Mathf.Lerp(Mathf.Max(Mathf.Log10(PlayerPrefs.GetInt("Options_VolumeMusic") * 0.1f) * 20, -80f), -80, audioTimer));
             }
         }
     }

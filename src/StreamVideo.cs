@@ -27,14 +27,13 @@ public class StreamVideo : MonoBehaviour
 
 	IEnumerator PlayVideo()
 	{
-		// The break ends the loop after one wait, so playback starts after at most one second.
+		// Checks once a second until the clip is prepared, then shows and plays it.
 		videoPlayer.Prepare();
 
 		WaitForSeconds waitTime = new WaitForSeconds(1);
 		while (!videoPlayer.isPrepared)
 		{
 			yield return waitTime;
-			break;
 		}
 
 		rawImage.texture = videoPlayer.texture;

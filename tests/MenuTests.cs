@@ -31,7 +31,7 @@ public class MenuTests : GameTest
         var save = m.Code.GetComponent<SaveCode>();
         Assert.Equal(16, Globals.SPlvls.Length);
         Assert.Equal(Enumerable.Range(0, 15).Append(0), Globals.SPlvls);
-        Assert.Equal(10, Globals.MaxLevel);
+        Assert.Equal(11, Globals.MaxLevel);
         Assert.Equal(new[] { 1, 1, 1 }, new[] { save.clothes[1], save.clothes[2], save.clothes[3] });
         Assert.Equal(3, PlayerPrefs.GetInt("DefaultItems"));
         var music = GameObject.Find("MusicPlayer(Clone)").GetComponent<AudioSource>();
@@ -160,6 +160,15 @@ public class MenuTests : GameTest
         Assert.True(now.GetComponent<AudioSource>().isPlaying);
         MenuScene.Mixer.GetFloat("MusicVol", out musicVol);
         Assert.Equal(Mathf.Log10(PlayerPrefs.GetInt("Options_VolumeMusic") * 0.1f) * 20, musicVol);
+
+        var fadeIn = new GameObject("FadeFromBlack", typeof(Animator)).AddComponent<ScreenFader>();
+        fadeIn.mixerMaster = MenuScene.Mixer;
+        fadeIn.FadeIn = fadeIn.UseCustomMusicVol = true;
+        fadeIn.CustomMusicVol = -10f;
+        Run(0.5f);
+        MenuScene.Mixer.GetFloat("MusicVol", out musicVol);
+        Assert.InRange(musicVol, -79f, -11f);
+        Object.Destroy(fadeIn.gameObject);
     }
 
     [Fact]
@@ -172,8 +181,25 @@ public class MenuTests : GameTest
         Run(1.2f);
         var mi = m.MenuInteract;
         Assert.Equal(3, mi.Buttons.Length);
+        int left = 0;
+        mi.Buttons[2].GetComponent<HoverCode>().UE_HoverExit.AddListener(() => left++);
         Tap(KeyCode.UpArrow);
         Assert.Equal(2, mi.IndNum);
+        Tap(KeyCode.DownArrow);
+        Assert.Equal(0, mi.IndNum);
+        Assert.Equal(1, left);
+
+        // A hidden button before others, and an untagged last child.
+        var buttons = m.Menu.transform.Find("Buttons");
+        buttons.Find("btn_Mode").gameObject.SetActive(true);
+        buttons.Find("btn_Continue").gameObject.SetActive(false);
+        new GameObject("Label").transform.SetParent(buttons);
+        mi.SetBtns();
+        Assert.Equal(5, mi.Buttons.Length);
+        Tap(KeyCode.DownArrow);
+        Assert.Equal(2, mi.IndNum);
+        Tap(KeyCode.DownArrow);
+        Assert.Equal(3, mi.IndNum);
         Tap(KeyCode.DownArrow);
         Assert.Equal(0, mi.IndNum);
     }

@@ -92,10 +92,6 @@ public class ScreenTests : GameTest
         b.GetChild(1).GetComponent<HoverCode>().UE_More.AddListener(() => ls.Level(1));
         ls.LeaderboardsCanvas = Leaderboards().gameObject;
         panel.SetActive(true);
-        // As in the engine, the first OnEnable runs before Start has found the SaveCode, so its
-        // SetLevel throws and is logged; Start then shows entry 1.
-        Assert.IsType<System.NullReferenceException>(Assert.Single(Host.errors));
-        Host.errors.Clear();
         Run(0.1f);
         return ls;
     }
@@ -105,6 +101,9 @@ public class ScreenTests : GameTest
     [Fact]
     public void NewGameScreenLocksTheRunsUntilTheCampaignIsDoneAndStartsTheCampaign()
     {
+        // The campaign's last level reached, not yet finished.
+        save.SaveCurrentLevel(11);
+        save.Load(1);
         var ng = NewGameScreen();
         Assert.Equal("Speedrun (Locked)", ng.btnSR.transform.GetChild(0).GetComponent<Text>().text);
         Assert.Equal("Iron Fella (Locked)", ng.btnIF.transform.GetChild(0).GetComponent<Text>().text);
@@ -124,7 +123,7 @@ public class ScreenTests : GameTest
     [Fact]
     public void UnlockedRunsShowTheirBestTimeStartAndResetTheirRecord()
     {
-        save.SaveCurrentLevel(11);
+        save.SaveCurrentLevel(12);
         save.Load(1);
         var ng = NewGameScreen();
         Assert.Equal("Speedrun", ng.btnSR.transform.GetChild(0).GetComponent<Text>().text);
