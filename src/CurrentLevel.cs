@@ -192,7 +192,7 @@ public class CurrentLevel : MonoBehaviour
 			// 10 to 495. Their lifetime is 0.27 s per unit of that distance.
 			Bats.transform.GetChild(1).transform.localPosition = new Vector3(Mathf.Clamp(CamPivot.transform.GetChild(0).transform.position.x, 15, 500) - 5, 0, 0);
 			ParticleSystem.MainModule psMain = Bats.transform.GetChild(1).GetComponent<ParticleSystem>().main;
-			psMain.startLifetime = Bats.transform.GetChild(1).transform.position.x * 0.27f;
+			psMain.startLifetime = Bats.transform.GetChild(1).transform.localPosition.x * 0.27f;
 			GameObject.Find("Audio_Halloween").GetComponent<AudioSource>().Play();
         }
 
@@ -291,6 +291,7 @@ public class CurrentLevel : MonoBehaviour
 			{
 				watertodestroy.GetComponent<BoxCollider>().enabled = false;
 			}
+			bool lowered = false;
 			try
 			{
 				GameObject.Find("FellaGeo").transform.GetChild(0).gameObject.SetActive(true);
@@ -298,7 +299,8 @@ public class CurrentLevel : MonoBehaviour
                 {
 					// When the level does not use the default finish line, the finish line is
 					// lowered by 1.8 units for the no-stilts body. The catch applies the same
-					// lowering.
+					// lowering, unless it was done here before the throw.
+					lowered = true;
 					FinishScript.transform.localPosition = new Vector3(FinishScript.transform.localPosition.x, FinishScript.transform.localPosition.y - 1.8f, FinishScript.transform.localPosition.z);
 				}
 				if (GameObject.Find("FellaGeo").GetComponent<FellaLvlCode>().DisableCamZones)
@@ -327,7 +329,10 @@ public class CurrentLevel : MonoBehaviour
 			{
 				//FellaGeo object not found
 				print("no FellaGeo object in scene, don't worry about it.");
-				FinishScript.transform.localPosition = new Vector3(FinishScript.transform.localPosition.x, FinishScript.transform.localPosition.y - 1.8f, FinishScript.transform.localPosition.z);
+				if (!lowered)
+				{
+					FinishScript.transform.localPosition = new Vector3(FinishScript.transform.localPosition.x, FinishScript.transform.localPosition.y - 1.8f, FinishScript.transform.localPosition.z);
+				}
 			}
 		}
 
@@ -376,6 +381,8 @@ public class CurrentLevel : MonoBehaviour
 
 	public void StartLevel()
 	{
+		// A won attempt's time was already added by Win.
+		bool won = Globals.CurrentState == State.Won;
 		Globals.CurrentState = State.Startline;
 		
 		Time.timeScale = 1;
@@ -393,7 +400,10 @@ public class CurrentLevel : MonoBehaviour
 		attempts += 1;
 		// The previous attempt's time is added before the timer is reset further down, so
 		// totalseconds covers every attempt.
-		totalseconds += timer;
+		if (!won)
+		{
+			totalseconds += timer;
+		}
 
 		if (attempts == 25)
         {
@@ -841,8 +851,8 @@ public class CurrentLevel : MonoBehaviour
 			GameUI.PauseMenu.GetComponent<Canvas>().enabled = false;
 			GameUI.PauseMenu.GetComponent<MenuInteract>().enabled = false;
 			// The slider value 0..10 maps to decibels with 20*log10(v*0.1): 10 gives 0 dB and 5
-			// gives about -6 dB. A value of 0 gives log10(0), which is negative infinity.
-			mixerMaster.SetFloat("SoundVol", Mathf.Log10(PlayerPrefs.GetInt("Options_VolumeSound") * .1f) * 20);
+			// gives about -6 dB. A value of 0 gives log10(0), negative infinity, so it is held at -80 dB.
+			mixerMaster.SetFloat("SoundVol", Mathf.Max(Mathf.Log10(PlayerPrefs.GetInt("Options_VolumeSound") * .1f) * 20, -80f));
 			Globals.Pause = false;
 		}
 	}
@@ -1041,8 +1051,8 @@ public class CurrentLevel : MonoBehaviour
 
 	public void Win()
 	{
-		// The time of the winning attempt is added here because no StartLevel call follows to add
-		// it.
+		// The time of the winning attempt is added here, and a StartLevel that follows a win does
+		// not add it again.
 		totalseconds += timer;
 		print("YOU WIN, in " + timer + " seconds, " + totalseconds + " totalseconds");
 		winNo++;

@@ -28,7 +28,10 @@ public class FPCamCode : MonoBehaviour
         if (target == null)
         {
             // Retried every physics step until an object named "Guy-Head" exists.
-            target = GameObject.Find("Guy-Head").transform;
+            if (GameObject.Find("Guy-Head") != null)
+            {
+                target = GameObject.Find("Guy-Head").transform;
+            }
         }
         else
         {

@@ -299,7 +299,7 @@ public class LvlEd : MonoBehaviour
 
 			if (axis == 1)
 			{
-				if (TheCam.GetComponent<LvlEdCam>().MoveTarget)
+				if (TheCam.GetComponent<LvlEdCam>().MoveTarget != CamPoint[0])
 				{
 					TheCam.GetComponent<LvlEdCam>().MoveTarget = CamPoint[0];
 				}

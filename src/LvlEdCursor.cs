@@ -24,8 +24,8 @@ public class LvlEdCursor : MonoBehaviour
 
             if (obj.GetComponent<BoxCollider>() != null)
             {
-                // Collider centre is added unrotated and unscaled, in world units.
-                Selection.transform.position = obj.transform.position + obj.GetComponent<BoxCollider>().center;
+                // Collider centre is in the object's local space, so it turns and scales with it.
+                Selection.transform.position = obj.transform.TransformPoint(obj.GetComponent<BoxCollider>().center);
                 // Box size times object scale, enlarged 5% so the outline sits just outside the
                 // object.
                 Selection.transform.localScale = new Vector3(obj.transform.localScale.x * obj.GetComponent<BoxCollider>().size.x, obj.transform.localScale.y * obj.GetComponent<BoxCollider>().size.y, obj.transform.localScale.z * obj.GetComponent<BoxCollider>().size.z) * 1.05f;

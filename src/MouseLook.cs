@@ -27,7 +27,7 @@ public class MouseLook : MonoBehaviour
             // Pitch is clamped to ±clampAngle. Yaw accumulates without limit.
             rotX = Mathf.Clamp(rotX, -clampAngle, clampAngle);
             Quaternion localRotation = Quaternion.Euler(rotX, rotY, 0.0f);
-            transform.rotation = localRotation;
+            transform.localRotation = localRotation;
         }
     }
 }

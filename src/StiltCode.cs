@@ -360,20 +360,21 @@ public class StiltCode : MonoBehaviour
                 L_LiftTarget = Globals.device.LeftTrigger.Value;
                 R_LiftTarget = Globals.device.RightTrigger.Value;
 
+                // As with the keys, a lifted stilt's hinge lets go of its spring.
                 if (L_LiftTarget < 0.1f)
                 {
-                    HJ[1].useSpring = false;
+                    HJ[0].useSpring = true;
                 }
                 else
-                {
-                    HJ[1].useSpring = true;
-                } if (R_LiftTarget < 0.1f)
                 {
                     HJ[0].useSpring = false;
+                } if (R_LiftTarget < 0.1f)
+                {
+                    HJ[1].useSpring = true;
                 }
                 else
                 {
-                    HJ[0].useSpring = true;
+                    HJ[1].useSpring = false;
                 }
 
                 // Stick input eases in at 10 per second rather than being applied raw. The eased

@@ -82,6 +82,9 @@ public class ControlTests : GameTest
         Assert.True(Globals.IsGamepad);
         Assert.Equal(1f, sc.L_LiftTarget);
         Assert.Equal(0f, sc.R_LiftTarget);
+        var hinges = s.CL.Fella.GetComponents<HingeJoint>();
+        Assert.False(hinges[0].useSpring);
+        Assert.True(hinges[1].useSpring);
         Assert.True(sc.Stilt_L.torque.x < 0);
         sc.Stilt_L.velocity = new Vector3(0, -5, 0);
         Ground(sc);
@@ -179,10 +182,14 @@ public class ControlTests : GameTest
         Assert.True(Dot(cam.forward, toLook.normalized) > 0.99f);
 
         var look = new GameObject("Look").AddComponent<MouseLook>();
+        var turned = new GameObject("Turned").transform;
+        turned.eulerAngles = new Vector3(0, 90, 0);
+        look.transform.SetParent(turned, false);
         Host.SetAxis("Mouse X", 0.5f);
         Run(Dt);
         Host.SetAxis("Mouse X", 0f);
-        Assert.Equal(50f, look.transform.eulerAngles.y, 1);
+        Assert.Equal(50f, look.transform.localEulerAngles.y, 1);
+        Assert.Equal(140f, look.transform.eulerAngles.y, 1);
 
         var target = new GameObject("Target").transform;
         target.position = new Vector3(7, 8, 9);
@@ -201,14 +208,17 @@ public class ControlTests : GameTest
     public void TheFirstPersonCameraFollowsTheHeadAndLooksDownOrForward()
     {
         var s = LevelTests.Level(3);
+        var head = GameObject.Find("Guy-Head");
+        head.SetActive(false);
         var fp = new GameObject("FPCam").AddComponent<FPCamCode>();
         var cam = new GameObject("Cam").transform; cam.SetParent(fp.transform);
         var down = new GameObject("Down").transform; down.SetParent(fp.transform); down.localEulerAngles = new Vector3(60, 0, 0);
         var fwd = new GameObject("Fwd").transform; fwd.SetParent(fp.transform);
+        Run(0.1f);
+        head.SetActive(true);
         LevelTests.StartPlaying();
         Run(2f);
-        var head = GameObject.Find("Guy-Head").transform;
-        Assert.True(Vector3.Distance(fp.transform.position, head.position) < 0.01f);
+        Assert.True(Vector3.Distance(fp.transform.position, GameObject.Find("Guy-Head").transform.position) < 0.01f);
         Assert.Equal(60f, cam.localEulerAngles.x, 0);
         Host.Press(KeyCode.Space);
         Run(2f);

@@ -36,9 +36,10 @@ public class EditorTests : GameTest
             var points = new[] { new GameObject("CamPoint0").transform, new GameObject("CamPoint1").transform };
             foreach (var p in points) p.SetParent(root.transform);
             var edCam = cam.AddComponent<LvlEdCam>();
-            edCam.LookTarget = cursor.transform; edCam.MoveTarget = points[0];
+            edCam.LookTarget = cursor.transform;
             var lvlEd = root.AddComponent<LvlEd>();
             lvlEd.EdState = "Main";
+            lvlEd.axis = 1;
             lvlEd.CamPoint = points;
             lvlEd.Prefabs = new[] { "Crate", "Plank", "Ramp" }.Select(n =>
             {
@@ -77,6 +78,7 @@ public class EditorTests : GameTest
     public void TheEditorPicksMovesTurnsSpawnsDeletesAndPlaysTheLevel()
     {
         Open();
+        Assert.Same(ed.CamPoint[0], ed.transform.GetChild(2).GetComponent<LvlEdCam>().MoveTarget);
         Assert.Equal(Mode.LevelEditor, Globals.CurrentMode);
         Assert.Equal(State.Editor, Globals.CurrentState);
         Assert.True(GameObject.FindGameObjectWithTag("Player") == null);
