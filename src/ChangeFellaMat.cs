@@ -34,7 +34,7 @@ public class ChangeFellaMat : MonoBehaviour
         {
             // Waits until the Fella hierarchy is at least four levels deep before swapping,
             // retrying each step until then.
-            if (CL.Fella.transform.GetChild(0).GetChild(1).GetChild(0).GetChild(0) != null)
+            if (CL.Fella.transform.childCount > 0 && CL.Fella.transform.GetChild(0).childCount > 1 && CL.Fella.transform.GetChild(0).GetChild(1).childCount > 0 && CL.Fella.transform.GetChild(0).GetChild(1).GetChild(0).childCount > 0)
             {
                 // Stilts are found by global name, so only one pair may exist in the scene.
                 if (GameObject.Find("Stilt-L-gfx").GetComponent<MeshRenderer>().material.name == "Invisible (Instance)")

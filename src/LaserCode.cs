@@ -29,8 +29,8 @@ public class LaserCode : MonoBehaviour
                 CL.SC.AudioMod = 0;
                 foreach (var item in FellaMR)
                 {
-                    // Every renderer receives the same array built in EndLevel, sized for the last
-                    // renderer processed.
+                    // Each renderer fades its own materials.
+                    intMaterials = item.materials;
                     for (int i = 0; i < intMaterials.Length; i++)
                     {
                         intMaterials[i].SetFloat("_Cutoff", cutval);

@@ -16,20 +16,19 @@ public class MoveCode : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		if (RandomRotX == true) {
-			// localRotation.y and .z are quaternion parts, not angles, so the other two axes are
-			// set to those small values.
-			transform.localEulerAngles = new Vector3 (Random.Range (0, 360), transform.localRotation.y, transform.localRotation.z);
+			// The other two axes keep their angles.
+			transform.localEulerAngles = new Vector3 (Random.Range (0, 360), transform.localEulerAngles.y, transform.localEulerAngles.z);
 		}
 		if (RandomRotY == true) {
-			transform.localEulerAngles = new Vector3 (transform.localRotation.x, Random.Range (0, 360), transform.localRotation.z);
+			transform.localEulerAngles = new Vector3 (transform.localEulerAngles.x, Random.Range (0, 360), transform.localEulerAngles.z);
 		}
 		if (RandomRotZ == true) {
-			transform.localEulerAngles = new Vector3 (transform.localRotation.x, transform.localRotation.y, Random.Range (0, 360));
+			transform.localEulerAngles = new Vector3 (transform.localEulerAngles.x, transform.localEulerAngles.y, Random.Range (0, 360));
 		}
 		if (LocalReposition != Vector3.zero) {
 			// The offset is taken as a direction in this object's local axes and added to the
 			// local position.
-			transform.localPosition = transform.localPosition+transform.TransformDirection(LocalReposition);
+			transform.localPosition = transform.localPosition+transform.localRotation*LocalReposition;
 		}
 	}
 
@@ -48,8 +47,9 @@ public class MoveCode : MonoBehaviour {
 			// degrees. Other rotation on the set axes is overwritten.
 			transform.localEulerAngles = new Vector3 (Rot.x * timer, Rot.y * timer, Rot.z * timer);
 		}
-		if (Move != Vector3.zero) {
-			// Move is in units per second and adds up each physics step.
+		if (Move != Vector3.zero && (OnlyOnPlaying == false || Globals.CurrentState == State.Playing)) {
+			// Move is in units per second and adds up each physics step; OnlyOnPlaying holds it
+			// as it holds the rotation.
 			transform.localPosition = new Vector3 (transform.localPosition.x+(Move.x*Time.deltaTime), transform.localPosition.y+(Move.y*Time.deltaTime), transform.localPosition.z+(Move.z*Time.deltaTime));
 		}
 	}

@@ -18,10 +18,9 @@ public class PlatformMove3 : MonoBehaviour {
 	bool dirfwd;
 
 	void Start () {
-		here = transform.localPosition;
-		// there is built from the local position but compared with the world position below. The
-		// two only match when the parent has no offset.
-		there = transform.localPosition + therePos;
+		here = transform.position;
+		// Both ends are world positions, as the Rigidbody moves and the checks below compare.
+		there = transform.position + therePos;
 
 		print (transform.localPosition + there);
 	}
@@ -32,9 +31,9 @@ public class PlatformMove3 : MonoBehaviour {
 			if (dirfwd == true) {
 				// Each second it moves therePos/divspeed, so the trip takes about divspeed
 				// seconds. A divspeed of 0 gives infinite values.
-				GetComponent<Rigidbody>().MovePosition (transform.localPosition+(therePos/divspeed)*Time.deltaTime);
+				GetComponent<Rigidbody>().MovePosition (transform.position+(therePos/divspeed)*Time.deltaTime);
 			} else {
-				GetComponent<Rigidbody>().MovePosition (transform.localPosition-(therePos/divspeed)*Time.deltaTime);
+				GetComponent<Rigidbody>().MovePosition (transform.position-(therePos/divspeed)*Time.deltaTime);
 			}
 		} else {
 			pauseTimer -= Time.deltaTime;
@@ -60,6 +59,6 @@ public class PlatformMove3 : MonoBehaviour {
 	/// </summary>
 	public void Reset () {
 		pauseTimer = pauseTime;
-		transform.localPosition = here;
+		transform.position = here;
 	}
 }

@@ -18,8 +18,8 @@ public class PlatformMove4 : MonoBehaviour {
 	public float speed;
 
 	void Start () {
-		here = transform.localPosition;
-		there = transform.localPosition + therePos;
+		here = transform.position;
+		there = transform.position + therePos;
 
 		print (transform.localPosition + there);
 	}
@@ -28,9 +28,9 @@ public class PlatformMove4 : MonoBehaviour {
 		if (pauseTimer < 0.1f) {
 			if (dirfwd == true) {
 				// Each second it moves therePos*speed, so one leg takes about 1/speed seconds.
-				GetComponent<Rigidbody>().MovePosition (transform.localPosition+therePos*Time.deltaTime*speed);
+				GetComponent<Rigidbody>().MovePosition (transform.position+therePos*Time.deltaTime*speed);
 			} else {
-				GetComponent<Rigidbody>().MovePosition (transform.localPosition-therePos*Time.deltaTime*speed);
+				GetComponent<Rigidbody>().MovePosition (transform.position-therePos*Time.deltaTime*speed);
 			}
 		} else {
 			pauseTimer -= Time.deltaTime;
@@ -56,6 +56,6 @@ public class PlatformMove4 : MonoBehaviour {
 	/// </summary>
 	public void Reset () {
 		pauseTimer = pauseTime;
-		transform.localPosition = here;
+		transform.position = here;
 	}
 }

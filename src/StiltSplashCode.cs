@@ -119,7 +119,7 @@ public class StiltSplashCode : MonoBehaviour {
 
             if (SplashedR == false)
             {
-                SplashRight.GetComponent<AudioSource>().volume = SC.Stilt_R.velocity.magnitude * WaterAmp;
+                SplashRight.GetComponent<AudioSource>().volume = 0.02f + SC.Stilt_R.velocity.magnitude * WaterAmp;
                 SplashRight.GetComponent<AudioSource>().Play();
                 SplashedR = true;
             }

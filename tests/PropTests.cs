@@ -243,6 +243,17 @@ public class PropTests : GameTest
             Obj("Teleporter").AddComponent<Teleport>().TeleportDest = new Vector3(0, 50, -100);
             var saw = Obj("Saw").AddComponent<MoveCode>();
             saw.Move = new Vector3(0, 0, 2); saw.Rot = new Vector3(0, 90, 0); saw.OnlyOnPlaying = true;
+            var fan = Obj("Fan");
+            fan.transform.localEulerAngles = new Vector3(30, 0, 45);
+            fan.AddComponent<MoveCode>().RandomRotY = true;
+            var lift = Obj("Lift", Obj("LiftShaft").transform, typeof(Rigidbody));
+            lift.transform.parent.position = new Vector3(0, 10, -50);
+            var pm3 = lift.AddComponent<PlatformMove3>();
+            pm3.therePos = new Vector3(0, 2, 0); pm3.divspeed = 1;
+            var ferry = Obj("Ferry", Obj("Dock").transform, typeof(Rigidbody));
+            ferry.transform.parent.position = new Vector3(0, 10, -70);
+            var pm4 = ferry.AddComponent<PlatformMove4>();
+            pm4.therePos = new Vector3(0, 2, 0); pm4.speed = 1;
         });
         var wind1 = Host.All<WindCode>().Single();
         Assert.Equal(100f, wind1.transform.GetChild(0).GetComponent<ParticleSystem>().main.startSpeed.constant);
@@ -292,10 +303,25 @@ public class PropTests : GameTest
         Assert.True(GameObject.Find("FadeFromBlack(Clone)") != null);
         LevelTests.Hit(s.CL.Fella);
         Run(0.1f);
+        var sawZ = sawT.position.z;
         Run(0.1f);
+        Assert.Equal(sawZ, sawT.position.z);
         Assert.Equal(1, sheep.GetComponent<AudioSource>().plays);
         Assert.True(sheep.GetComponent<Animation>().isPlaying);
         Assert.True(s.Finish.transform.GetChild(8).gameObject.activeSelf);
+
+        var fanAngles = GameObject.Find("Fan").transform.localEulerAngles;
+        Assert.Equal(30f, fanAngles.x, 1);
+        Assert.Equal(45f, fanAngles.z, 1);
+        foreach (var (name, z) in new[] { ("Lift", -50f), ("Ferry", -70f) })
+        {
+            var platform = GameObject.Find(name).transform;
+            float top = 0;
+            for (int i = 0; i < 75; i++) { Run(Dt); top = Mathf.Max(top, platform.position.y); }
+            Assert.InRange(top, 11.7f, 12.3f);
+            Assert.True(platform.position.y < top - 0.3f);
+            Assert.Equal(z, platform.position.z, 3);
+        }
     }
 
     [Fact]
@@ -317,7 +343,7 @@ public class PropTests : GameTest
             var ra = rb.AddComponent<RBAudio>();
             ra.MoveSound = ra.PitchToo = true; ra.SoundAmp = 0.1f; ra.PitchAmp = 0.2f;
             var vol = Obj("Mixer").AddComponent<CustomVol>();
-            vol.mixerMaster = mixer; vol.SoundVol = 10;
+            vol.mixerMaster = mixer; vol.SoundVol = 10; vol.MusicVol = 0;
             blast = Obj("Confetti", null, typeof(ParticleSystem)).AddComponent<ParticleCode>();
             blast.emission = 300;
             splash = Obj("Pond", null, typeof(BoxCollider));
@@ -359,7 +385,8 @@ public class PropTests : GameTest
         Assert.Equal("fan", crowd.transform.GetChild(3).GetChild(0).GetComponent<Image>().sprite.name);
         Assert.Equal(new Color(1, 0.8f, 0.6f), crowd.transform.GetChild(3).GetChild(0).GetComponent<Image>().color);
         Assert.Equal("Marble", recolor.GetComponentInChildren<MeshRenderer>().sharedMaterial.name);
-        Assert.True(mixer.GetFloat("SoundVol", out var sv) && sv == 0.1f);
+        Assert.True(mixer.GetFloat("SoundVol", out var sv) && sv == 0f);
+        Assert.True(mixer.GetFloat("MusicVol", out var mv) && mv == -80f);
 
         var fella = s.CL.Fella;
         fella.SendMessage("OnTriggerEnter", audioTrigger.GetComponent<BoxCollider>());
